@@ -1,0 +1,71 @@
+using System;
+
+using Services.Models;
+using Services.Requests;
+using Services.Response;
+using Services.VO;
+
+namespace Evtelio.Services.Requests
+{
+    /// <summary>
+    /// Fetches one video by Id under the "video" path; negative Ids fail validation before sending.
+    /// </summary>
+    public class ProductGetRequest : EvtelioGetRequest<HydrateResponse<GenericHydrateModel<ProductVO>>, GenericHydrateModel<ProductVO>>
+    {
+        const string IdQueryParameter = "id";
+
+        public ProductGetRequest(TargetEnvironment target = TargetEnvironment.Production)
+        {
+            // Id is left at 0 here, so an unset Id passes validation and requests id 0.
+            Environment = target;
+        }
+
+        public int Id { get; set; }
+
+        public override string RequestId
+        {
+            get { return "video"; }
+        }
+
+        protected override MockupDataDescription MockupData
+        {
+            get
+            {
+                return new MockupDataDescription("MockupData", "Product_full.json", MockupDataDescription.DataOrigin.ResourcesPath);
+            }
+        }
+
+        protected override bool AllowMockup
+        {
+            get { return Environment == TargetEnvironment.Mockup; }
+        }
+
+        /// <summary>
+        /// Negative Id fails here, and StartRequest then reports a validation failure instead of
+        /// sending.
+        /// </summary>
+        protected override bool Validate()
+        {
+            if (Id < 0)
+            {
+                return false;
+            }
+
+            return true;
+        }
+
+        protected override HydrateResponse<GenericHydrateModel<ProductVO>> CreateResponseObject()
+        {
+            return new HydrateResponse<GenericHydrateModel<ProductVO>>(RequestId);
+        }
+
+        /// <summary>
+        /// The id is always sent after the apikey added by the base call.
+        /// </summary>
+        protected override void SetupQueryParameters()
+        {
+            base.SetupQueryParameters();
+            AddQueryParameter(IdQueryParameter, Id.ToString());
+        }
+    }
+}

@@ -1,0 +1,36 @@
+namespace Services.Requests {
+	using UnityEngine;
+	using Response;
+
+	public abstract class PutRequest<TResponse> : BaseRequest<TResponse> where TResponse : BaseResponse
+	{
+		protected PutRequest()
+		{
+
+		}
+
+		public override RequestMethod RequestType
+		{
+			get { return RequestMethod.Put; }
+		}
+
+		protected override void SetupHeaders()
+		{
+			AddCustomHeader("X-HTTP-Method-Override", "PUT");
+		}
+
+		/// <summary>
+		/// Headers are not passed here, so the override header set above does not reach this
+		/// request.
+		/// </summary>
+		protected override WWW CreateWww()
+		{
+			//http://docs.unity3d.com/ScriptReference/WWW.html
+			var data = CreateBinaryData();
+			var www = new WWW(Url, data);
+			return www;
+		}
+
+		protected abstract byte[] CreateBinaryData();
+	}
+}

@@ -1,0 +1,43 @@
+namespace Services.Response {
+	using UnityEngine;
+	using Services.Models;
+
+	public class HydrateResponse<TModel> : BaseResponse where TModel : HydrateModel, new() {
+		public HydrateResponse(string id)
+			: base(id) {
+			Model = null;
+		}
+
+		public TModel Model { get; private set; }
+
+		/// <summary>
+		/// The model is created and hydrated only after the base handler succeeds; otherwise Model
+		/// stays null and false is returned.
+		/// </summary>
+		public override bool HandleResponse(WWW www) {
+			var ready = base.HandleResponse(www);
+			if (ready) {
+				Model = new TModel();
+				if (Model != null) {
+					// Hydration gets the request id, so the model can tell which request the text
+					// belongs to.
+					var fine =Model.Hydrate(www.text, RequestId);
+					return fine;
+				}
+			}
+			return false;
+		}
+
+		public override bool HandleMockup(string fileText, string error) {
+			var fine = base.HandleMockup(fileText, error);
+			if (fine) {
+				Model = new TModel();
+				if (Model != null) {
+					var hydrated = Model.Hydrate(fileText, RequestId);
+					return hydrated;
+				}
+			}
+			return false;
+		}
+	}
+}

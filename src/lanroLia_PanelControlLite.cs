@@ -1,0 +1,231 @@
+using UnityEngine;
+using System.Collections;
+using System.Collections.Generic;
+using UnityEngine.UI;
+
+/// <summary>
+/// A panel that is placed in front of the camera and faded in, optionally turning every frame to
+/// face the viewer.
+/// </summary>
+public class lanroLia_PanelControlLite : MonoBehaviour 
+{
+    private bool isFadedIn = false;
+
+	private lanroLia_CameraForwardCardboard cameraForwardCardboad;
+	
+
+	[Tooltip("Display Panel right in front of user")]
+	public bool alwaysLookAtTheCamera = false;
+	[Tooltip("You can Look at a seperate Object and keep the PanelLite for the intern rotation by allocating a Transform there")]
+	public Transform useThisTransformForLookAt = null;
+
+	public float customDistance = 4f;
+	public float customHeight = -3f;
+
+
+	private Collider[] allColliders;
+	[Tooltip("Only needed for fade out behaviour go through all collider parent option")]
+	public bool enableAndDisableColliderInCaseOfFadeCrosshairProblem = false;
+	public lanroLia_VRClickManager vrClickManager;
+
+	public GameObject GvrControllerPointer = null;
+
+	Dictionary<Object, float> allMaterialsAndFadeValues = new Dictionary<Object, float>();
+
+	public bool IsFadedIn {
+		get {
+			return isFadedIn;
+		}
+		set {
+			isFadedIn = value;
+		}
+	}
+	
+	/// <summary>
+	/// Alphas are recorded before fadeOutInstant zeroes them. Otherwise every stored ceiling would
+	/// be 0.
+	/// </summary>
+	void Awake(){
+		collectAllMaterialsAndFadeValues ();
+		fadeOutInstant ();
+
+		allColliders = GetComponentsInChildren<Collider> ();
+		cameraForwardCardboad = FindObjectOfType<lanroLia_CameraForwardCardboard> ();
+	}
+
+	void Update(){
+		if (isFadedIn == true && alwaysLookAtTheCamera == true) {
+			rotateObjectToCamera ();
+		}
+	}
+
+	
+	void collectAllMaterialsAndFadeValues(){
+		Graphic graphicObject = this.GetComponent<Graphic> ();
+		if (graphicObject != null) {
+			// Unlike lanroLia_FadeControl, there is no ContainsKey check here. The root's own
+			// Graphic or Renderer is also returned by GetComponentsInChildren, so Add throws on
+			// the duplicate key.
+			allMaterialsAndFadeValues.Add (graphicObject, graphicObject.color.a);
+		}
+		
+		Transform[] tra = GetComponentsInChildren<Transform>();
+		foreach (Transform current in tra) {
+			graphicObject = current.GetComponent<Graphic>();
+			if (graphicObject != null){
+				allMaterialsAndFadeValues.Add (graphicObject, graphicObject.color.a);
+			}
+		}
+
+        Renderer rendererObject = this.GetComponent<Renderer>();
+        if (rendererObject != null)
+        {
+            allMaterialsAndFadeValues.Add(rendererObject.material, rendererObject.material.color.a);
+        }
+
+        Transform[] tra2 = GetComponentsInChildren<Transform>();
+        foreach (Transform current in tra2)
+        {
+            rendererObject = current.GetComponent<Renderer>();
+            if (rendererObject != null)
+            {
+                allMaterialsAndFadeValues.Add(rendererObject.material, rendererObject.material.color.a);
+            }
+        }
+    }
+	
+	IEnumerator Fade(bool thisIsAFadeIn){
+		float time = 3;		
+		float index = (thisIsAFadeIn) ? 0 : 1;
+		float status = (thisIsAFadeIn) ? 1 : -1;	
+
+		// When the option is set, colliders are switched on or off at the start of the fade,
+		// before any alpha changes.
+		if (enableAndDisableColliderInCaseOfFadeCrosshairProblem == true) {
+			foreach (Collider current in allColliders){
+				current.enabled = thisIsAFadeIn;			
+			}
+		}
+
+		// The controller pointer is shown only while a panel is faded in, and only in Daydream
+		// mode.
+		if (lanroLia_CameraManager.CurrentDeviceUSED == lanroLia_CameraManager.SupportedCameraTypes.Daydream){
+			if (GvrControllerPointer != null){
+				GvrControllerPointer.SetActive(thisIsAFadeIn);
+			}
+		}
+
+		// With a step of deltaTime*3, a full fade lasts about 1/3 s. Each element stops changing
+		// once index passes its stored alpha.
+		while ((thisIsAFadeIn && index <= 1f)  || (!thisIsAFadeIn && index >= 0f))
+		{
+			index += Time.deltaTime * time * ((thisIsAFadeIn) ? 1 : -1);		
+
+			foreach (KeyValuePair<Object, float> currentDicEntry in allMaterialsAndFadeValues){
+				if (index <= currentDicEntry.Value){
+					if (currentDicEntry.Key.GetType() == typeof(UnityEngine.UI.Image)){
+						Graphic currentGraphic = (Graphic)currentDicEntry.Key;
+						Color newColor = currentGraphic.color;
+						newColor.a = index;
+						currentGraphic.color = newColor;
+					}
+					if (currentDicEntry.Key.GetType() == typeof(UnityEngine.UI.Text)){
+						Text currentGraphic = (Text)currentDicEntry.Key;
+						Color newColor = currentGraphic.color;
+						newColor.a = index;
+						currentGraphic.color = newColor;
+					}
+					if (currentDicEntry.Key.GetType() == typeof(UnityEngine.Material)){
+						Material currentGraphic = (Material)currentDicEntry.Key;
+						Color newColor = currentGraphic.color;
+						newColor.a = index;
+						currentGraphic.color = newColor;
+					}		
+				}
+			}
+
+			yield return null;
+		}
+
+		if (!thisIsAFadeIn){
+			this.gameObject.SetActive(false);
+			IsFadedIn = false;
+			// In Oculus mode, closing the panel also forces the crosshair to fade out.
+			if (lanroLia_CameraManager.CurrentDeviceUSED == lanroLia_CameraManager.SupportedCameraTypes.Oculus){
+				if (vrClickManager != null){
+					vrClickManager.ForceFadeOutCrosshair();
+				}
+			}
+		}
+
+	}
+
+	public void fadeIn(){
+		// The object must be active before the coroutine starts.
+		this.gameObject.SetActive (true);
+
+		transform.position = Vector3.zero;
+		transform.localRotation = Quaternion.identity;
+		Quaternion camRot = transform.localRotation;
+		// The panel is placed customDistance along the camera's forward direction and offset by
+		// customHeight along its own up after the rotation reset. With the defaults, that is 4
+		// units ahead and 3 units down.
+		transform.position = cameraForwardCardboad.transform.position + (cameraForwardCardboad.transform.forward * customDistance) + (transform.up*customHeight);
+		rotateObjectToCamera ();
+
+		this.StopCoroutine ("Fade");
+		this.StartCoroutine ("Fade", true);
+		IsFadedIn = true;
+	}
+
+	public void rotateObjectToCamera(){
+		Transform objectWhichShouldBeRotated = this.transform;
+		if (useThisTransformForLookAt != null) {
+			objectWhichShouldBeRotated = useThisTransformForLookAt;
+		}
+		// LookAt points the panel's forward axis at the camera, and the 180° turn makes the front
+		// face the viewer.
+		objectWhichShouldBeRotated.LookAt( cameraForwardCardboad.transform );
+		objectWhichShouldBeRotated.Rotate (new Vector3 (0, 180, 0), Space.Self);
+	}
+
+	public void fadeOut(){
+		// Does nothing on an inactive panel, since coroutines cannot start there.
+		if (this.gameObject.activeInHierarchy) {
+			this.StopCoroutine ("Fade");
+			this.StartCoroutine ("Fade", false);
+		}
+	}
+
+	public void fadeOutInstant(){
+		isFadedIn = false;
+		foreach (KeyValuePair<Object, float> currentDicEntry in allMaterialsAndFadeValues){
+			if (currentDicEntry.Key.GetType() == typeof(UnityEngine.UI.Image)){
+				Graphic currentGraphic = (Graphic)currentDicEntry.Key;
+				Color newColor = currentGraphic.color;
+				newColor.a = 0;
+				currentGraphic.color = newColor;
+			}
+			if (currentDicEntry.Key.GetType() == typeof(UnityEngine.UI.Text)){
+				Text currentGraphic = (Text)currentDicEntry.Key;
+				Color newColor = currentGraphic.color;
+				newColor.a = 0;
+				currentGraphic.color = newColor;
+			}
+			if (currentDicEntry.Key.GetType() == typeof(UnityEngine.Material)){
+				Material currentGraphic = (Material)currentDicEntry.Key;
+				Color newColor = currentGraphic.color;
+				newColor.a = 0;
+				currentGraphic.color = newColor;
+			}		
+		}
+		this.gameObject.SetActive(false);
+	}
+
+    //Used in the raycast to check for fade in of 2d ui for click events
+
+    public void updateSingleAlphaValueGraphic(Graphic r)
+    {
+        allMaterialsAndFadeValues[r] = r.color.a;
+    }
+}
