@@ -1,0 +1,50 @@
+// Stand-in for the Unity engine: Application and NetworkReachability.
+using System;
+using System.IO;
+using System.Reflection;
+
+namespace UnityEngine
+{
+	public enum NetworkReachability
+	{
+		NotReachable,
+		ReachableViaCarrierDataNetwork,
+		ReachableViaLocalAreaNetwork
+	}
+
+	public static class Application
+	{
+		/// <summary>EVTELIO_DATA when set, else &lt;temp&gt;/evtelio-data; created on demand.</summary>
+		public static string persistentDataPath
+		{
+			get
+			{
+				string path = Environment.GetEnvironmentVariable("EVTELIO_DATA");
+				if (string.IsNullOrEmpty(path))
+					path = Path.Combine(Path.GetTempPath(), "evtelio-data");
+				Directory.CreateDirectory(path);
+				return path;
+			}
+		}
+
+		public static RuntimePlatform platform => RuntimePlatform.Android;
+		public static bool isEditor => false;
+		public static bool isPlaying => true;
+		public static NetworkReachability internetReachability { get; set; } = NetworkReachability.ReachableViaLocalAreaNetwork;
+		public static SystemLanguage systemLanguage { get; set; } = SystemLanguage.English;
+		public static string version => (Assembly.GetEntryAssembly()?.GetName().Version ?? new Version(1, 0, 0)).ToString(3);
+
+		public static event Action quitting;
+
+		public static void OpenURL(string url)
+		{
+			Debug.Log("OpenURL: " + url);
+		}
+
+		public static void Quit()
+		{
+			Debug.Log("Application.Quit");
+			quitting?.Invoke();
+		}
+	}
+}

@@ -1,0 +1,77 @@
+// Stand-in for the Unity engine: Texture, Texture2D (RGBA pixels, StbImageSharp/StbImageWriteSharp codecs) and Sprite.
+using System;
+using System.IO;
+using StbImageSharp;
+using StbImageWriteSharp;
+
+namespace UnityEngine
+{
+	public class Texture : Object
+	{
+		protected int w, h;
+		public virtual int width { get { return w; } set { w = value; } }
+		public virtual int height { get { return h; } set { h = value; } }
+	}
+
+	public class Texture2D : Texture
+	{
+		byte[] pixels;
+
+		public Texture2D(int width, int height)
+		{
+			w = width;
+			h = height;
+			pixels = new byte[width * height * 4];
+		}
+
+		/// <summary>Decodes PNG/JPEG data; the texture takes the image's size. False when the data is no image.</summary>
+		public bool LoadImage(byte[] data)
+		{
+			try
+			{
+				var image = ImageResult.FromMemory(data, StbImageSharp.ColorComponents.RedGreenBlueAlpha);
+				w = image.Width;
+				h = image.Height;
+				pixels = image.Data;
+				return true;
+			}
+			catch (Exception)
+			{
+				return false;
+			}
+		}
+
+		public void Apply() { }
+
+		public byte[] EncodeToPNG()
+		{
+			using (var stream = new MemoryStream())
+			{
+				new ImageWriter().WritePng(pixels, w, h, StbImageWriteSharp.ColorComponents.RedGreenBlueAlpha, stream);
+				return stream.ToArray();
+			}
+		}
+
+		public byte[] EncodeToJPG(int quality = 75)
+		{
+			using (var stream = new MemoryStream())
+			{
+				new ImageWriter().WriteJpg(pixels, w, h, StbImageWriteSharp.ColorComponents.RedGreenBlueAlpha, stream, quality);
+				return stream.ToArray();
+			}
+		}
+	}
+
+	public class Sprite : Object
+	{
+		public Texture2D texture { get; private set; }
+		public Rect rect { get; private set; }
+		public Vector2 pivot { get; private set; }
+		public float pixelsPerUnit { get; private set; }
+
+		public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit = 100f)
+		{
+			return new Sprite { texture = texture, rect = rect, pivot = new Vector2(pivot.x * rect.width, pivot.y * rect.height), pixelsPerUnit = pixelsPerUnit };
+		}
+	}
+}

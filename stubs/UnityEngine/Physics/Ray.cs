@@ -1,0 +1,35 @@
+// Stand-in for the Unity engine: Ray and RaycastHit.
+namespace UnityEngine
+{
+	public struct Ray
+	{
+		Vector3 m_Direction;
+
+		public Ray(Vector3 origin, Vector3 direction)
+		{
+			this.origin = origin;
+			m_Direction = direction.normalized;
+		}
+
+		public Vector3 origin { get; set; }
+
+		public Vector3 direction
+		{
+			get { return m_Direction; }
+			set { m_Direction = value.normalized; }
+		}
+
+		public Vector3 GetPoint(float distance)
+		{
+			return origin + direction * distance;
+		}
+	}
+
+	public struct RaycastHit
+	{
+		public Collider collider { get; internal set; }
+		public Vector3 point { get; set; }
+		public float distance { get; set; }
+		public Transform transform { get { return collider != null ? collider.transform : null; } }
+	}
+}
