@@ -208,7 +208,7 @@ namespace Evtelio{
             /// Selects between ProductionUrl and StageUrl when no other target is given.
             /// </summary>
             public const TargetEnvironment DefaultTarget = TargetEnvironment.Production;
-            public const string ProductionUrl = "https://backend.app.example";
+            public static readonly string ProductionUrl = Environment.GetEnvironmentVariable("EVTELIO_BACKEND_URL") ?? "https://backend.app.example";
             public const string StageUrl = "http://stage.app.example";
             public const string ApiKeyKeyword = "apikey";
             /// <summary>

@@ -1,4 +1,3 @@
-using EnumerableExtensions;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;

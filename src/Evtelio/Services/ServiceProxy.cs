@@ -6,7 +6,7 @@ using System.Collections.Generic;
 
 using UnityEngine;
 
-using Xoz;
+using Calladex;
 
 using Services;
 using Services.VO;
@@ -146,7 +146,7 @@ namespace Evtelio.Services
             get {
                 return  !IsRequestingCategories && AvailableCategories != null &&
                         !IsRequestingParks && AvailableParks != null && 
-					    !IsRequestingCoasters  && AvailableCoasterProducts != null && 
+					    !IsRequestingCoasters  && AvailableCoasters != null && 
                         !IsRequestingTickets && AvailableTickets != null && 
                         !IsRequestingProducts && AvailableCoasterProducts != null;
             }
@@ -311,7 +311,7 @@ namespace Evtelio.Services
                 {
 					// Inactive products are skipped here because their images are never queued.
 					// Checking them would keep this block waiting forever.
-					if (product.State != global::Services.VO.ProductState.Active)
+					if (product.State != ProductVO.ProductState.Published)
 						continue;
 
                     if (!ImageCache.Instance.ContainsUrl(product.Images.Overview) || 
@@ -365,7 +365,7 @@ namespace Evtelio.Services
 
             foreach (var product in AllAvailableProducts)
             {
-                if (product.State != global::Services.VO.ProductState.Active)
+                if (product.State != ProductVO.ProductState.Published)
                     continue;
 
                 imgRequestQueue.Enqueue(product.Images.Overview);
@@ -781,7 +781,7 @@ namespace Evtelio.Services
 
 					foreach (var product in AllAvailableProducts)
                     {
-						if (product.State != global::Services.VO.ProductState.Active)
+						if (product.State != ProductVO.ProductState.Published)
 							continue;
 						
 						imgRequestQueue.Enqueue(product.Images.Overview);

@@ -1,5 +1,5 @@
 using Newtonsoft.Json;
-using Services.Utils;
+using Newtonsoft.Json.Converters;
 using System;
 
 namespace Services.VO {

@@ -70,10 +70,10 @@ namespace Evtelio.Services.Requests
             {
                 switch (Environment)
                 {
-                    case TargetEnvironment.Production: return "https://api.example";
+                    case TargetEnvironment.Production: return Const.Requests.ProductionUrl;
                 }
 
-                return "http://stage.example";
+                return Const.Requests.StageUrl;
             }
         }
 

@@ -1,0 +1,7 @@
+namespace Services.Interfaces
+{
+    public interface IHydrate
+    {
+        bool Hydrate(string text, string requestId);
+    }
+}

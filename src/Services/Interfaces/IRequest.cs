@@ -1,0 +1,11 @@
+using System.Collections;
+
+namespace Services.Interfaces
+{
+    public interface IRequest
+    {
+        void SetupRequest();
+
+        IEnumerator StartRequest(IProcessHandler processHandler);
+    }
+}

@@ -1,0 +1,9 @@
+namespace Services
+{
+    public enum LoadingImageState
+    {
+        Start,
+        InProgress,
+        Completed
+    }
+}

@@ -1,0 +1,10 @@
+namespace Services.Requests
+{
+    public enum RequestMethod
+    {
+        Get,
+        Post,
+        Put,
+        Delete
+    }
+}

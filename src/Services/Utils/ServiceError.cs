@@ -1,0 +1,11 @@
+namespace Services.Utils
+{
+    public enum ServiceError
+    {
+        None,
+        Fail,
+        StatusUnknown,
+        ValidationError,
+        MockupError
+    }
+}
