@@ -748,7 +748,7 @@ public class MenuSwitcher : MonoBehaviour
         }
         else if (QRCodeFullscreenDialog.IsOpen)
         {
-            CardboardQuestionDialog.OnVRBackButtonInteractionDetected();
+            QRCodeFullscreenDialog.OnVRBackButtonInteractionDetected();
         }
         else
         {

@@ -10,8 +10,6 @@ using System;
 using System.IO;
 using UnityEngine.SceneManagement;
 using Evtelio.Event;
-using Evtelio.Services.Interface;
-using VideoManager;
 
 /// <summary>
 /// Singleton that chooses the video source (stream, download or trailer) and quality, drives the

@@ -75,7 +75,8 @@ public class lanroLia_CameraManager : MonoBehaviour {
         Oculus,
         Cardboard,
         MonoScreenCamera,
-        Daydream
+        Daydream,
+        None
     }
 
     public class CardboardChangeEventArgs : EventArgs

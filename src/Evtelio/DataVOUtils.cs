@@ -43,7 +43,7 @@ namespace Evtelio {
                 return string.Empty;
             }
 
-            if (lanroLia_CameraManager.CurrentDeviceUSED == HWDEVICETYPE.HW_OCULUS) {
+            if (lanroLia_CameraManager.CurrentDeviceUSED == lanroLia_CameraManager.SupportedCameraTypes.Oculus) {
                 return data.Oculus;
             } else {
                 return data.Google;

@@ -56,7 +56,7 @@ namespace Evtelio.UI
             // The answer is kept as the persistent headset setting, so VideoEnded does not leave
             // headset mode when it is on.
             VideoSetup.Instance.PersistentCardboardMode = enableCardboard;
-            lanroLia_CameraManager.Instance.activateCamera(enableCardboard ? lanroLia_CameraManager.SupportedCameraTypes.Cardboad : lanroLia_CameraManager.SupportedCameraTypes.MonoScreenCamera, true, false);
+            lanroLia_CameraManager.Instance.activateCamera(enableCardboard ? lanroLia_CameraManager.SupportedCameraTypes.Cardboard : lanroLia_CameraManager.SupportedCameraTypes.MonoScreenCamera, true, false);
             MenuSwitcher.Instance.ReactivateVrInputDelayed(2f);
 
             ScreenIsReady();

@@ -5,7 +5,6 @@ using Evtelio.Utils;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
-using Xoz;
 
 namespace Evtelio.UI
 {
@@ -144,7 +143,7 @@ namespace Evtelio.UI
             Description.text = description;
         }
 
-        public void SetButtons(string[] buttonTexts)
+        public void SetButtons(params string[] buttonTexts)
         {
             if (buttongroup == null)
             {
@@ -211,7 +210,7 @@ namespace Evtelio.UI
             {
                 // Default animation: scale and fade in place, from zero to full when opening and
                 // back when closing, over InOutAnimationTime seconds.
-                UiGroupAnimator.AnimationInfomation currentAnimation;
+                UiGroupAnimator.AnimationInfomation currentAnimation = new UiGroupAnimator.AnimationInfomation();
                 currentAnimation.UseLocalPosition = false;
                 currentAnimation.StartPosition = groupAnimator.transform.position;
                 currentAnimation.GoalPosition = groupAnimator.transform.position;

@@ -1,6 +1,5 @@
 using System;
 using System.Collections;
-using Evtelio.Services.GoogleAnalytics;
 using Evtelio.Utils;
 using UnityEngine;
 using UnityEngine.UI;
@@ -135,7 +134,7 @@ namespace Evtelio.UI
                 LoadingIndicator.SetActive(false);
             }
             DescriptionText.text = LocalizationSupport.GetString("downloadFailedDesc");
-            Event.PreloadAssetsFailed();
+            Evtelio.Services.GoogleAnalytics.Event.PreloadAssetsFailed();
         }
     }
 }

@@ -1,6 +1,5 @@
 using System;
 using System.Collections;
-using Evtelio.Services.GoogleAnalytics;
 using Newtonsoft.Json;
 using UnityEngine;
 using UnityEngine.UI;
@@ -164,7 +163,7 @@ namespace Evtelio.UI
             }
             else
             {
-                UiGroupAnimator.AnimationInfomation currentAnimation;
+                UiGroupAnimator.AnimationInfomation currentAnimation = new UiGroupAnimator.AnimationInfomation();
                 currentAnimation.UseLocalPosition = false;
                 currentAnimation.StartPosition = groupAnimator.transform.position;
                 currentAnimation.GoalPosition = groupAnimator.transform.position;

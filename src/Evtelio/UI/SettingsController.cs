@@ -1,7 +1,6 @@
 using Evtelio.Purchase;
 using Evtelio.Purchase.Event;
-using Evtelio.Services.GoogleAnalytics;
-using Xoz;
+using Calladex;
 
 namespace Evtelio.UI
 {
@@ -43,7 +42,7 @@ namespace Evtelio.UI
         {
             UiSFX.Instance.Click();
             EvtelioGame.Instance.Purchaser.RestorePurchases();
-            Event.RestoreTransaction();
+            Evtelio.Services.GoogleAnalytics.Event.RestoreTransaction();
         }
 
         public void OnImpressumClicked()
