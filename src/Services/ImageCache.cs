@@ -290,7 +290,7 @@ namespace Services
         /// </summary>
         public static string CreateUrlHash(string url) {
             if (String.IsNullOrEmpty(url)) return null;
-            return url.GetHashCode().ToString("X8");
+            return BitConverter.ToUInt32(System.Security.Cryptography.MD5.HashData(System.Text.Encoding.UTF8.GetBytes(url)), 0).ToString("X8");
         }
     }
 }
