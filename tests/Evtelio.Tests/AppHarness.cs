@@ -17,7 +17,7 @@ namespace Evtelio.Tests
 	/// </summary>
 	public static class App
 	{
-		public static readonly BackendServer Backend;
+		public static BackendServer Backend { get; private set; }
 
 		static App()
 		{
@@ -31,10 +31,19 @@ namespace Evtelio.Tests
 			Environment.SetEnvironmentVariable("EVTELIO_BACKEND_URL", Backend.BaseUrl);
 		}
 
+		/// <summary>Stops the backend (down) or starts it again on the same port.</summary>
+		public static void BackendDown(bool down)
+		{
+			if (down) { Backend.Dispose(); return; }
+			Backend = new BackendServer(new Uri(Backend.BaseUrl).Port);
+			Backend.Start();
+		}
+
 		/// <summary>A new start of the app; with a data folder of an earlier start, that start's files are kept.</summary>
 		public static string Start(string dataFolder = null, bool online = true)
 		{
 			Engine.Reset();
+			Environment.SetEnvironmentVariable("EVTELIO_API_KEY", "test-secret");
 			dataFolder = dataFolder ?? Path.Combine(Path.GetTempPath(), "evtelio-app-" + Guid.NewGuid().ToString("N"));
 			Directory.CreateDirectory(dataFolder);
 			Environment.SetEnvironmentVariable("EVTELIO_DATA", dataFolder);

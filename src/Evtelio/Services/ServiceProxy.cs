@@ -227,6 +227,7 @@ namespace Evtelio.Services
                 StartCoroutine(Timer.Start(5f, () =>
                 {
                     requestAssetImg();
+                    processQueue();
                 }));
                 imgRequestQueue.Clear();             
                 imgRequestErrorOccured = false;

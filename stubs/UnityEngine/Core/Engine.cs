@@ -83,6 +83,7 @@ namespace UnityEngine
 			objects.Clear(); coroutines.Clear(); invokes.Clear(); pendingDestroys.Clear();
 			timeD = unscaledD = 0; pendingScene = -1; externalWork = 0; DeltaTime = 0.02f;
 			Time.Reset(); Input.Reset(); Screen.Reset();
+			Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
 		}
 
 		internal static void LoadScene(int index)

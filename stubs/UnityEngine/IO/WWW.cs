@@ -47,6 +47,8 @@ namespace UnityEngine
 					data = File.ReadAllBytes(new Uri(url).LocalPath);
 					return;
 				}
+				if (Application.internetReachability == NetworkReachability.NotReachable)
+					throw new HttpRequestException("Cannot resolve destination host");
 				using (var request = new HttpRequestMessage(postData != null ? HttpMethod.Post : HttpMethod.Get, url))
 				{
 					if (postData != null)

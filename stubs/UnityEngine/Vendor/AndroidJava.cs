@@ -31,6 +31,7 @@ namespace UnityEngine
 		{
 			var call = className + "." + methodName + "(" + Format(args) + ")";
 			Calls.Add(call);
+			Debug.Log("[Android] " + call);
 			return className + "." + methodName;
 		}
 
