@@ -17,6 +17,8 @@ namespace EvtelioHost
 		public static int Main(string[] args)
 		{
 			Debug.Logged += line => Console.Out.Flush();
+			if (args.Length > 0)
+				SceneBuilder.Device = (lanroLia_CameraManager.SupportedCameraTypes)Enum.Parse(typeof(lanroLia_CameraManager.SupportedCameraTypes), args[0], true);
 			Engine.SceneBuilder = SceneBuilder.Build;
 			SceneBuilder.Build(0);
 			Console.WriteLine(Help);
