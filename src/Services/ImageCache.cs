@@ -285,8 +285,8 @@ namespace Services
         }
 
         /// <summary>
-        /// Null or empty URL gives null. Otherwise the result is string.GetHashCode as 8 hex
-        /// digits: 255 gives "000000FF", and -1 gives "FFFFFFFF".
+        /// Null or empty URL gives null. Otherwise the first four bytes of the URL's MD5 hash as
+        /// 8 hex digits, the same in every run of the app.
         /// </summary>
         public static string CreateUrlHash(string url) {
             if (String.IsNullOrEmpty(url)) return null;

@@ -1,7 +1,7 @@
 namespace Services.Requests
 {
     /// <summary>
-    /// Backend a request is sent to. Live is the same backend as Production; Mockup answers from
+    /// Backend a request is sent to. Live and Stage go to the stage backend; Mockup answers from
     /// the canned files under Resources.
     /// </summary>
     public enum TargetEnvironment

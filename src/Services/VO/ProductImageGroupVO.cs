@@ -3,22 +3,10 @@ using Newtonsoft.Json;
 namespace Services.VO
 {
     /// <summary>
-    /// Like TickedImageGroupVO but without the ticket image.
+    /// A product's images: the same two as a voucher's.
     /// </summary>
     [JsonObject(MemberSerialization.OptIn)]
-    public class ProductImageGroupVO : BaseVO
+    public class ProductImageGroupVO : VoucherImageGroupVO
     {
-        [JsonConstructor]
-        public ProductImageGroupVO()
-        {
-            Overview = null;
-            Selection = null;
-        }
-
-        [JsonProperty(PropertyName = "overview", Required = Required.Always)]
-        public string Overview { get; set; }
-
-        [JsonProperty(PropertyName = "selection", Required = Required.Always)]
-        public string Selection { get; set; }
     }
 }
