@@ -14,9 +14,12 @@ public class lanroLia_VideoControllManager : MonoBehaviour {
 	[Tooltip("Shows the movie length as mm:ss")]
 	public Text durationText;
 
+	/// <summary>The 3D controls are a panel that fades in in front of the viewer.</summary>
 	public void useVRVideoControl(bool useVR){
 		vrVideoControls.SetActive (useVR);
 		flatVideoControls.SetActive (!useVR);
+		if (useVR)
+			vrVideoControls.GetComponent<lanroLia_PanelControlLite> ().fadeIn ();
 	}
 
 	public void closeAllVideoControls(){

@@ -12,13 +12,20 @@ namespace EvtelioHost
 	/// </summary>
 	public static class Program
 	{
-		const string Help = "commands: tap <object or label>, key <KeyCode>, button <name>, look <object>, wait <seconds>, show, push new_content, network on|off, focus lost|acquired, help, quit";
+		const string Help = "commands: tap <object or label>, key <KeyCode>, button <name|DaydreamApp|DaydreamClick|OculusOne>, look <object>, wait <seconds>, show, push new_content, network on|off, focus lost|acquired, help, quit";
 
 		public static int Main(string[] args)
 		{
 			Debug.Logged += line => Console.Out.Flush();
 			if (args.Length > 0)
-				SceneBuilder.Device = (lanroLia_CameraManager.SupportedCameraTypes)Enum.Parse(typeof(lanroLia_CameraManager.SupportedCameraTypes), args[0], true);
+			{
+				if (!Enum.TryParse(args[0], true, out lanroLia_CameraManager.SupportedCameraTypes device))
+				{
+					Console.WriteLine("unknown camera mode '" + args[0] + "'; valid: " + string.Join(", ", Enum.GetNames(typeof(lanroLia_CameraManager.SupportedCameraTypes))));
+					return 1;
+				}
+				SceneBuilder.Device = device;
+			}
 			Engine.SceneBuilder = SceneBuilder.Build;
 			SceneBuilder.Build(0);
 			Console.WriteLine(Help);
@@ -50,7 +57,10 @@ namespace EvtelioHost
 					Input.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), arg, true));
 					break;
 				case "button":
-					Input.PressButton(arg);
+					if (arg == "DaydreamApp") GvrController.PressApp();
+					else if (arg == "DaydreamClick") GvrController.PressClick();
+					else if (arg == "OculusOne") OVRInput.Press(OVRInput.Button.One);
+					else Input.PressButton(arg);
 					break;
 				case "look":
 					Camera cam = Camera.main;

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using Evtelio.Services;
+using Evtelio.UI;
 using EvtelioHost;
 using UnityEngine;
 using UnityEngine.EventSystems;
@@ -194,6 +195,61 @@ namespace Evtelio.Tests
 			App.Do("look ScreenFade", "wait 0.6");
 			Assert.False(panel.activeSelf);
 			Assert.True(Ump.IsPlaying);
+		}
+
+		[Fact]
+		public void J10_OculusAndDaydreamScenes_StartWithoutTheHeadsetQuestion_AndOculusBuysByItsOwnStoreId()
+		{
+			try
+			{
+				foreach (Cam device in new[] { Cam.Daydream, Cam.Oculus })
+				{
+					SceneBuilder.Device = device;
+					App.Start();
+					Assert.True(App.Until(() => EvtelioGame.Instance.IntroFinished && EvtelioGame.Instance.Purchaser.IsInitialized()));
+					Assert.DoesNotContain(EvtelioGame.Instance.IntroScreens, s => s is CardboardQuestionIntro);
+					Assert.Equal(device, lanroLia_CameraManager.CurrentDeviceUSED);
+				}
+				var failures = new List<string>();
+				EvtelioGame.Instance.Purchaser.OnProductPurchaseCompleted += (s, e) => failures.Add(e.Product.Id + " " + e.Reason);
+				App.Do("tap English", "wait 1", "tap Videos", "wait 1", "tap VideoItem2", "wait 1", "tap Buy", "wait 1");
+				Assert.Equal(new[] { "evtelio_video2 PaymentDeclined" }, failures);
+			}
+			finally
+			{
+				SceneBuilder.Device = Cam.MonoScreenCamera;
+			}
+		}
+
+		[Fact]
+		public void J11_CardboardVideo_GazeOnStopCancelsIt_AndGazeTapsInTheMenusAfterwards()
+		{
+			ToCardboard();
+			App.Do("tap Videos", "wait 1", "tap VideoItem1", "wait 1", "tap Play");
+			Assert.True(App.Until(() => Current == S.VideoPlayer, 5f));
+			Assert.True(App.Until(() => Program.Find("VRStop").GetComponent<UnityEngine.UI.Image>().color.a > 0.9f, 1f));
+			GoogleAnalyticsV4.Hits.Clear();
+			App.Do("look VRStop");
+			Assert.True(App.Until(() => Current == S.VideoDetail, 2f));
+			Assert.Contains(GoogleAnalyticsV4.Hits, h => h.StartsWith("event VideoVR/Stop/Id: 1/"));
+			App.Do("look Back");
+			Assert.True(App.Until(() => Current == S.VideoSelection, 2f));
+		}
+
+		[Fact]
+		public void J11_GazeOnAVideoCategoryOrCoasterItem_OpensItsNextScreen()
+		{
+			ToCardboard();
+			App.Do("tap Videos", "wait 1", "look VideoItem1");
+			Assert.True(App.Until(() => Current == S.VideoDetail, 2f));
+			Assert.Equal(0, VideoSetup.Instance.CurrentIndex);
+			foreach (var (button, item, next) in new[] { ("Categories", "CategoryItem1", S.VideoSelection), ("Coasters", "CoasterItem1", S.TicketSelection) })
+			{
+				App.Do("look Canvas2DMenu", "key Escape", "wait 1", "key Escape", "wait 1");
+				Assert.Equal(S.MainMenue, Current);
+				App.Do("tap " + button, "wait 1", "look " + item);
+				Assert.True(App.Until(() => Current == next, 2f));
+			}
 		}
 
 		[Fact]

@@ -22,7 +22,8 @@ namespace UnityEngine
 	{
 		/// <summary>Every log line, as written to the console ("[Log] msg", "[Warning] msg", "[Error] msg").</summary>
 		public static event Action<string> Logged;
-		public static bool isDebugBuild => true;
+		/// <summary>The store build is a release build.</summary>
+		public static bool isDebugBuild => false;
 
 		static void Write(string kind, object message)
 		{

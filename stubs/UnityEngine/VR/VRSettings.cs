@@ -5,7 +5,7 @@ namespace UnityEngine.VR
 	{
 		static bool enabledValue;
 
-		static VRSettings() => VendorRunner.Restarted += () => { enabledValue = false; renderScale = 1f; loadedDeviceName = ""; };
+		static VRSettings() => VendorRunner.Restarted += () => { enabledValue = false; loadedDeviceName = ""; };
 
 		/// <summary>VR rendering; stays off while no device is loaded.</summary>
 		public static bool enabled
