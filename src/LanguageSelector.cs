@@ -22,7 +22,8 @@ public class LanguageSelector : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Saves the language (a SystemLanguage value, for button events) and continues to the main menu.
+	/// Saves the language (a SystemLanguage value, for button events); the scene restarts in it on
+	/// the main menu.
 	/// </summary>
 	public void SetLanguage(int language)
 	{
@@ -36,7 +37,7 @@ public class LanguageSelector : MonoBehaviour
 
 		if (MenuSwitcher.Instance != null && MenuSwitcher.Instance.CurrentScreen == MenuSwitcher.Screen.FreeToUse)
 		{
-			MenuSwitcher.Instance.SwitchMenu(MenuSwitcher.Screen.MainMenue);
+			MenuSwitcher.Instance.SoftRestart();
 		}
 	}
 }

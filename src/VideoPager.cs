@@ -29,11 +29,6 @@ public class VideoPager : MonoBehaviour
     /// </summary>
     [SerializeField] private List<lanroLia_VideoObjectClick> slots = new List<lanroLia_VideoObjectClick>();
 
-    /// <summary>
-    /// Id of the category or coaster tapped last; it filters the videos or tickets shown next.
-    /// </summary>
-    private static int pickedId = -1;
-
     private int filterId = -1;
     private List<BaseVO> items = new List<BaseVO>();
     private int currentPage;
@@ -60,15 +55,16 @@ public class VideoPager : MonoBehaviour
 
     /// <summary>
     /// Reads the items. Videos arriving from CategorySelection and tickets arriving from
-    /// CoasterSelection are filtered by the item tapped there; arriving from MainMenue shows all,
-    /// returning from a detail screen keeps the filter.
+    /// CoasterSelection are filtered by the item tapped there (DataTransferController.contentID);
+    /// arriving from MainMenue shows all, returning from a detail screen keeps the filter and the
+    /// page.
     /// </summary>
     public void loadData()
     {
         MenuSwitcher.Screen from = MenuSwitcher.Instance.CurrentScreen;
         if ((kind == ContentKind.Videos && from == MenuSwitcher.Screen.CategorySelection)
             || (kind == ContentKind.Tickets && from == MenuSwitcher.Screen.CoasterSelection))
-            filterId = pickedId;
+            filterId = DataTransferController.Instance.contentID;
         else if (from == MenuSwitcher.Screen.MainMenue)
             filterId = -1;
 
@@ -98,7 +94,6 @@ public class VideoPager : MonoBehaviour
         }
 
         items = loaded != null ? loaded.ToList() : new List<BaseVO>();
-        currentPage = 0;
     }
 
     /// <summary>
@@ -136,6 +131,10 @@ public class VideoPager : MonoBehaviour
                 Text title = slot.GetComponentInChildren<Text>(true);
                 if (title != null)
                     title.text = TitleOf(items[index]);
+                ShowImage(slot, items[index]);
+                MoveBasedOnTextLength move = slot.GetComponentInChildren<MoveBasedOnTextLength>();
+                if (move != null && lanroLia_CameraManager.CurrentDeviceUSED == lanroLia_CameraManager.SupportedCameraTypes.MonoScreenCamera)
+                    move.Invoke("CheckLength", 0.1f);
             }
         }
     }
@@ -168,18 +167,37 @@ public class VideoPager : MonoBehaviour
         }
         else if (item is CategoryVO)
         {
-            pickedId = ((CategoryVO)item).Id;
+            DataTransferController.Instance.setContentIDIndex(((CategoryVO)item).Id);
             MenuSwitcher.Instance.SwitchMenu(MenuSwitcher.Screen.VideoSelection);
         }
         else if (item is CoasterVO)
         {
-            pickedId = ((CoasterVO)item).Id;
+            DataTransferController.Instance.setContentIDIndex(((CoasterVO)item).Id);
             MenuSwitcher.Instance.SwitchMenu(MenuSwitcher.Screen.TicketSelection);
         }
         else if (item is VoucherVO)
         {
             MenuSwitcher.Instance.SwitchMenu(MenuSwitcher.Screen.VoucherDetail);
         }
+    }
+
+    /// <summary>
+    /// The slot's image, as ServiceProxy cached it: a video's or ticket's selection image, a
+    /// coaster's image. A late answer for an item the slot no longer holds is dropped.
+    /// </summary>
+    private static void ShowImage(lanroLia_VideoObjectClick slot, BaseVO item)
+    {
+        string url = null;
+        if (item is ProductVO) url = ((ProductVO)item).Images.Selection;
+        else if (item is TicketVO) url = ((TicketVO)item).Images.Selection;
+        else if (item is CoasterVO) url = ((CoasterVO)item).ImageUrl;
+        Image image = slot.GetComponent<Image>();
+        if (url == null || image == null)
+            return;
+        global::Services.ImageLoader.GetImage(url, (global::Services.ImageLoaderResult result) => {
+            if (slot.videoInfo == item)
+                image.sprite = result.AsSprite();
+        });
     }
 
     private static string TitleOf(BaseVO item)

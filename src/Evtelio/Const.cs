@@ -79,8 +79,8 @@ namespace Evtelio{
         /// </summary>
         public static class App {
             public const string EvtelioFeedbackEmail = "support@app.example";
-            public const string AppStoreLinkOculus = "https://play.google.com/store/apps/details?id=com.example.app";
-            public const string AppStoreLinkGooglePlay = "https://www.oculus.com/experiences/gear-vr/YOUR_OCULUS_APP_ID/";
+            public const string AppStoreLinkOculus = "https://www.oculus.com/experiences/gear-vr/YOUR_OCULUS_APP_ID/";
+            public const string AppStoreLinkGooglePlay = "https://play.google.com/store/apps/details?id=com.example.app";
             public const string AppStoreLinkiTunesStore = "https://itunes.apple.com/de/app/example-app/idYOUR_ITUNES_APP_ID";
             public const float IntroDialogFadeTime = 0.25F;
             /// <summary>

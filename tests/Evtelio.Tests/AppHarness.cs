@@ -67,16 +67,24 @@ namespace Evtelio.Tests
 
 		public static bool Until(Func<bool> condition, float seconds = 30f) => Engine.RunUntil(condition, seconds);
 
-		/// <summary>Start, answer the headset question with No, choose English: the main menu with all data loaded.</summary>
+		/// <summary>Start, answer the headset question with No, choose English (the scene restarts in it and asks again): the main menu with all data loaded.</summary>
 		public static string ToMainMenu(string dataFolder = null)
 		{
 			dataFolder = Start(dataFolder);
-			if (!Until(() => EvtelioGame.Instance.ServiceProxy.IsLoadingReady && Shows.Contains("button No")))
-				throw new InvalidOperationException("app did not load: " + Shows);
-			Do("tap No", "wait 1");
+			AnswerHeadsetNo();
 			if (MenuSwitcher.Instance.CurrentScreen == MenuSwitcher.Screen.FreeToUse)
+			{
 				Do("tap English", "wait 1");
+				AnswerHeadsetNo();
+			}
 			return dataFolder;
+		}
+
+		static void AnswerHeadsetNo()
+		{
+			if (!Until(() => EvtelioGame.Instance.ServiceProxy.IsLoadingReady && EvtelioGame.Instance.IntroScreens[1].gameObject.activeInHierarchy && Shows.Contains("button No")))
+				throw new InvalidOperationException("app did not load: " + Shows);
+			Do("wait 1", "tap No", "wait 1");
 		}
 	}
 }

@@ -210,9 +210,11 @@ namespace Evtelio.Tests
 					Assert.DoesNotContain(EvtelioGame.Instance.IntroScreens, s => s is CardboardQuestionIntro);
 					Assert.Equal(device, lanroLia_CameraManager.CurrentDeviceUSED);
 				}
+				App.Do("tap English");
+				Assert.True(App.Until(() => EvtelioGame.Instance.Purchaser.IsInitialized()));
 				var failures = new List<string>();
 				EvtelioGame.Instance.Purchaser.OnProductPurchaseCompleted += (s, e) => failures.Add(e.Product.Id + " " + e.Reason);
-				App.Do("tap English", "wait 1", "tap Videos", "wait 1", "tap VideoItem2", "wait 1", "tap Buy", "wait 1");
+				App.Do("tap Videos", "wait 1", "tap VideoItem2", "wait 1", "tap Buy", "wait 1");
 				Assert.Equal(new[] { "evtelio_video2 PaymentDeclined" }, failures);
 			}
 			finally

@@ -21,6 +21,8 @@ namespace Evtelio.Tests
 
 		static string TitleOf(string slot) => Program.Find(slot).GetComponentInChildren<Text>(true).text;
 
+		static string[] Shown(Screen screen) => Program.Find(screen.ToString()).GetComponentsInChildren<lanroLia_VideoObjectClick>().Select(s => s.GetComponentInChildren<Text>(true).text).ToArray();
+
 		static void Escape(int times)
 		{
 			for (int i = 0; i < times; i++)
@@ -64,6 +66,60 @@ namespace Evtelio.Tests
 				walked.Add(Current);
 			}
 			Assert.Equal(new[] { Screen.TicketSelection, Screen.CoasterSelection, Screen.MainMenue }, walked);
+		}
+
+		[Fact]
+		public void J8_EachCategoryListsExactlyItsRides_AlsoAfterTheEvents()
+		{
+			App.ToMainMenu();
+			App.Do("tap Events", "wait 1");
+			Assert.Equal(new[] { "Summer night show" }, Shown(Screen.VideoSelection));
+			Escape(1);
+			App.Do("tap Categories", "wait 1");
+			var rides = new List<string[]>();
+			for (int i = 1; i <= 3; i++)
+			{
+				App.Do("tap CategoryItem" + i, "wait 1");
+				rides.Add(Shown(Screen.VideoSelection));
+				Escape(1);
+			}
+			Assert.Equal(new[] { new[] { "Timber Wolf front row" }, new[] { "Blue Rocket launch", "Night Hawk by night" }, new[] { "Night Hawk by night" } }, rides);
+		}
+
+		[Fact]
+		public void J8_EscapeOnTheMainMenuWithNothingToGoBackTo_KeepsItShown()
+		{
+			App.ToMainMenu();
+			Escape(1);
+			Assert.Equal(Screen.MainMenue, Current);
+			Assert.All(Program.Find("MainMenue").GetComponentsInChildren<Graphic>(), g => Assert.Equal(1f, g.color.a));
+		}
+
+		[Fact]
+		public void J14_GermanOnTheFirstStart_RestartsTheSceneInGerman_OnTheMainMenu()
+		{
+			App.Start();
+			Assert.True(App.Until(() => EvtelioGame.Instance.ServiceProxy.IsLoadingReady && App.Shows.Contains("button No")));
+			App.Do("tap No", "wait 1", "tap Deutsch", "wait 1");
+			Assert.Contains("text MainHead: Hauptmenü", App.Shows);
+			Assert.Contains("button Coasters [Achterbahnen]", App.Shows);
+			Escape(1);
+			Assert.Equal(Screen.MainMenue, Current);
+		}
+
+		[Fact]
+		public void J9_PopupClosedWithBack_AnswersNoButton_EvenAfterAnEarlierOne()
+		{
+			App.ToMainMenu();
+			App.Do("tap Settings", "wait 1", "tap Restore", "wait 1", "tap OK", "wait 1", "push new_content");
+			Assert.True(App.Until(() => App.Shows.Contains("[No]"), 5f));
+			var reloads = new List<string>();
+			Action<string> seen = line => { if (line.Contains("[LoadAssets] Get ")) reloads.Add(line); };
+			Debug.Logged += seen;
+			try { App.Do("wait 1"); Escape(1); App.Do("wait 2"); }
+			finally { Debug.Logged -= seen; }
+			Assert.DoesNotContain("[No]", App.Shows);
+			Assert.Empty(reloads);
 		}
 
 		[Fact]
@@ -172,12 +228,8 @@ namespace Evtelio.Tests
 		{
 			App.ToMainMenu();
 			App.Do("tap Categories", "wait 1");
-			Assert.Equal(new[] { "Wooden coasters", "Launch coasters", "Events" }, new[] { 1, 2, 3 }.Select(i => TitleOf("CategoryItem" + i)));
+			Assert.Equal(new[] { "Wooden coasters", "Launch coasters", "Night rides" }, new[] { 1, 2, 3 }.Select(i => TitleOf("CategoryItem" + i)));
 			Assert.True(App.Until(() => Program.Find("CategoryItem1").GetComponent<Image>().sprite != null, 5f));
-			App.Do("tap CategoryItem2", "wait 1");
-			Assert.Equal(Screen.VideoSelection, Current);
-			Assert.Equal("Blue Rocket launch", TitleOf("VideoItem1"));
-			Assert.Equal("Night Hawk by night", TitleOf("VideoItem2"));
 		}
 
 		[Fact]

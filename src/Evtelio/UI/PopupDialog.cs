@@ -80,6 +80,7 @@ namespace Evtelio.UI
         public void Show(bool animated)
         {
             is_open = true;
+            buttonInteractionIndex = -1;
             is_animating = animated;
             if (animated && groupAnimator)
             {

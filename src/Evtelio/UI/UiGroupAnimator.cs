@@ -7,7 +7,8 @@ namespace Evtelio.UI
 {
     /// <summary>
     /// Animates position, scale and the alpha of every Graphic below this object. A new animation
-    /// takes over from one still running.
+    /// takes over from one still running, unless that one began in the same frame: a screen
+    /// switched to itself gets its fade-in and its fade-out at once, and stays shown.
     /// </summary>
     public class UiGroupAnimator : MonoBehaviour
     {
@@ -27,6 +28,7 @@ namespace Evtelio.UI
 
         private Graphic[] graphics;
         private int animationId;
+        private int startFrame = -1;
 
         public bool isAnimating { get; private set; }
 
@@ -64,6 +66,9 @@ namespace Evtelio.UI
         /// </summary>
         public IEnumerator AnimateAsync(AnimationInfomation info, float delay = 0f)
         {
+            if (isAnimating && startFrame == Time.frameCount)
+                yield break;
+            startFrame = Time.frameCount;
             int id = ++animationId;
             isAnimating = true;
 
