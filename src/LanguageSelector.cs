@@ -21,14 +21,6 @@ public class LanguageSelector : MonoBehaviour
 		SetLanguage(SystemLanguage.German);
 	}
 
-	/// <summary>
-	/// Saves the language (a SystemLanguage value, for button events) and continues to the main menu.
-	/// </summary>
-	public void SetLanguage(int language)
-	{
-		SetLanguage((SystemLanguage)language);
-	}
-
 	public void SetLanguage(SystemLanguage language)
 	{
 		LocalizationSupport.CurrentLanguage = language;

@@ -10,7 +10,6 @@ public class PreviewImageSwitcher : MonoBehaviour
     private static PreviewImageSwitcher instance;
 
     [SerializeField] private Image previewImage;
-    [SerializeField] private RawImage previewRawImage;
 
     private int switchId;
 
@@ -74,8 +73,6 @@ public class PreviewImageSwitcher : MonoBehaviour
 
             if (previewImage != null)
                 previewImage.sprite = result.AsSprite();
-            if (previewRawImage != null)
-                previewRawImage.texture = result.AsTexture();
         });
     }
 }

@@ -34,11 +34,6 @@ namespace Evtelio.UI
         }
 
         /// <summary>
-        /// The menu loop is running; it is heard only while not muted.
-        /// </summary>
-        public bool IsLooping { get; private set; }
-
-        /// <summary>
         /// Clicks played (muted clicks are not counted).
         /// </summary>
         public int ClickCount { get; private set; }
@@ -51,7 +46,6 @@ namespace Evtelio.UI
                 return;
             }
             instance = this;
-            IsLooping = true;
         }
 
         public void Click()
@@ -64,12 +58,10 @@ namespace Evtelio.UI
 
         public void StartLoop()
         {
-            IsLooping = true;
         }
 
         public void StopLoop()
         {
-            IsLooping = false;
         }
 
         public void MuteToggle()

@@ -19,7 +19,6 @@ namespace UnityEngine
 		internal virtual bool IsEnabled => true;
 
 		public T GetComponent<T>() => owner.GetComponent<T>();
-		public Component GetComponent(Type type) => owner.GetComponent(type);
 		public T[] GetComponents<T>() => owner.GetComponents<T>();
 		public T GetComponentInChildren<T>() => owner.GetComponentInChildren<T>(false);
 		public T GetComponentInChildren<T>(bool includeInactive) => owner.GetComponentInChildren<T>(includeInactive);
@@ -77,10 +76,6 @@ namespace UnityEngine
 		}
 
 		public void StopCoroutine(Coroutine routine) { if (routine != null && routine.owner == this) routine.Stop(); }
-		public void StopCoroutine(IEnumerator routine)
-		{
-			foreach (var c in Engine.coroutines.Where(c => c.owner == this && c.routine == routine).ToArray()) c.Stop();
-		}
 		public void StopCoroutine(string methodName)
 		{
 			foreach (var c in Engine.coroutines.Where(c => c.owner == this && c.methodName == methodName).ToArray()) c.Stop();
@@ -96,9 +91,6 @@ namespace UnityEngine
 			if (Engine.FindMethod(GetType(), methodName, false) == null) { Debug.LogError("Trying to Invoke method: " + GetType().Name + "." + methodName + " couldn't be called."); return; }
 			Engine.invokes.Add(new Engine.InvokeTimer { owner = this, method = methodName, due = Time.time + time, rate = repeatRate });
 		}
-		public void CancelInvoke() => Engine.invokes.RemoveAll(t => t.owner == this);
 		public void CancelInvoke(string methodName) => Engine.invokes.RemoveAll(t => t.owner == this && t.method == methodName);
-		public bool IsInvoking() => Engine.invokes.Any(t => t.owner == this);
-		public bool IsInvoking(string methodName) => Engine.invokes.Any(t => t.owner == this && t.method == methodName);
 	}
 }

@@ -37,7 +37,7 @@ namespace UnityEngine
 				ProcessDestroys();
 				if (pendingScene >= 0) ApplyScene();
 				unscaledD += DeltaTime; timeD += DeltaTime * Time.timeScale;
-				Time.unscaledDeltaTime = DeltaTime; Time.deltaTime = DeltaTime * Time.timeScale;
+				Time.deltaTime = DeltaTime * Time.timeScale;
 				Time.unscaledTime = (float)unscaledD; Time.time = (float)timeD;
 				Time.frameCount++;
 				Input.BeginFrame();
@@ -252,7 +252,6 @@ namespace UnityEngine
 	public sealed class Coroutine : YieldInstruction
 	{
 		internal readonly MonoBehaviour owner;
-		internal readonly IEnumerator routine;
 		internal readonly string methodName;
 		readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();
 		internal bool done;
@@ -263,7 +262,7 @@ namespace UnityEngine
 
 		internal Coroutine(MonoBehaviour owner, IEnumerator routine, string methodName)
 		{
-			this.owner = owner; this.routine = routine; this.methodName = methodName;
+			this.owner = owner; this.methodName = methodName;
 			stack.Push(routine);
 		}
 

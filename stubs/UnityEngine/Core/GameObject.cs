@@ -61,7 +61,7 @@ namespace UnityEngine
 				return rt;
 			}
 			foreach (RequireComponent req in type.GetCustomAttributes(typeof(RequireComponent), true))
-				foreach (var rq in new[] { req.m_Type0, req.m_Type1 })
+				foreach (var rq in new[] { req.m_Type0 })
 					if (rq != null && GetComponent(rq) == null) AddComponent(rq);
 			var c = (Component)Activator.CreateInstance(type, true);
 			c.ResetLifecycle(this);
@@ -73,11 +73,9 @@ namespace UnityEngine
 		public T GetComponent<T>() { foreach (var c in components) if (c is T t) return t; return default; }
 		public Component GetComponent(Type type) => components.FirstOrDefault(type.IsInstanceOfType);
 		public T[] GetComponents<T>() => components.OfType<T>().ToArray();
-		public Component[] GetComponents(Type type) => components.Where(type.IsInstanceOfType).ToArray();
 
 		public T GetComponentInChildren<T>() => GetComponentInChildren<T>(false);
 		public T GetComponentInChildren<T>(bool includeInactive) { foreach (var c in InChildren(includeInactive)) if (c is T t) return t; return default; }
-		public Component GetComponentInChildren(Type type) => InChildren(false).FirstOrDefault(type.IsInstanceOfType);
 		public T[] GetComponentsInChildren<T>() => GetComponentsInChildren<T>(false);
 		public T[] GetComponentsInChildren<T>(bool includeInactive) => InChildren(includeInactive).OfType<T>().ToArray();
 
@@ -95,24 +93,6 @@ namespace UnityEngine
 			foreach (var child in transform.children.ToArray())
 				if (includeInactive || child.gameObject.activeSelf)
 					foreach (var c in child.gameObject.InChildren(includeInactive)) yield return c;
-		}
-
-		public bool CompareTag(string t) => tag == t;
-
-		public static GameObject Find(string name)
-		{
-			if (name.Contains('/'))
-			{
-				string first = name.TrimStart('/').Split('/')[0];
-				foreach (var go in Engine.objects.ToArray())
-					if (go.activeInHierarchy && go.transform.parent == null && go.name == first)
-					{
-						var t = go.transform.Find(name.TrimStart('/').Substring(first.Length).TrimStart('/'));
-						if (t != null && t.gameObject.activeInHierarchy) return t.gameObject;
-					}
-				return null;
-			}
-			return Engine.objects.FirstOrDefault(go => go.activeInHierarchy && go.name == name);
 		}
 	}
 }

@@ -31,8 +31,6 @@ namespace UnityEngine
 		{
 			if (obj) Engine.pendingDestroys.Add((obj, Engine.timeD + t));
 		}
-		public static void DestroyImmediate(Object obj) => Engine.DestroyNow(obj);
-		public static void DestroyImmediate(Object obj, bool allowDestroyingAssets) => Engine.DestroyNow(obj);
 
 		public static void DontDestroyOnLoad(Object target)
 		{
@@ -57,7 +55,6 @@ namespace UnityEngine
 		}
 
 		public static T Instantiate<T>(T original) where T : Object => (T)Clone(original, null, true);
-		public static T Instantiate<T>(T original, Transform parent) where T : Object => (T)Clone(original, parent, false);
 		public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object => (T)Clone(original, parent, worldPositionStays);
 
 		internal Object RawCopy() => (Object)MemberwiseClone();

@@ -9,13 +9,11 @@ namespace UnityEngine
 		public static float time { get; internal set; }
 		public static float deltaTime { get; internal set; }
 		public static float unscaledTime { get; internal set; }
-		public static float unscaledDeltaTime { get; internal set; }
 		public static float realtimeSinceStartup => unscaledTime;
 		public static float timeScale { get; set; } = 1f;
 		public static int frameCount { get; internal set; }
-		public static float fixedDeltaTime { get; set; } = 0.02f;
 
-		internal static void Reset() { time = deltaTime = unscaledTime = unscaledDeltaTime = 0; timeScale = 1f; frameCount = 0; fixedDeltaTime = 0.02f; }
+		internal static void Reset() { time = deltaTime = unscaledTime = 0; timeScale = 1f; frameCount = 0; }
 	}
 
 	public static class Debug
@@ -31,17 +29,14 @@ namespace UnityEngine
 			Logged?.Invoke(line);
 		}
 		public static void Log(object message) => Write("Log", message);
-		public static void Log(object message, Object context) => Write("Log", message);
 		public static void LogWarning(object message) => Write("Warning", message);
 		public static void LogError(object message) => Write("Error", message);
 		public static void LogException(Exception e) => Write("Error", e);
-		public static void LogFormat(string format, params object[] args) => Write("Log", string.Format(format, args));
 	}
 
 	public static class Random
 	{
 		static System.Random rng = new System.Random();
-		public static float value => (float)rng.NextDouble();
 		public static float Range(float min, float max) => min + (float)rng.NextDouble() * (max - min);
 		public static int Range(int min, int max) => max <= min ? min : rng.Next(min, max);
 	}
@@ -53,10 +48,8 @@ namespace UnityEngine
 		/// <summary>Host/tests: the key is down during the next frame only.</summary>
 		public static void PressKey(KeyCode key) => pending.Add(key);
 		public static void PressButton(string button) => pending.Add("button:" + button);
-		public static void PressMouseButton(int button) => pending.Add("mouse:" + button);
 
 		public static bool GetKeyDown(KeyCode key) => current.Contains(key);
-		public static bool GetKey(KeyCode key) => current.Contains(key);
 		public static bool GetButtonDown(string button) => current.Contains("button:" + button);
 		public static bool GetMouseButtonDown(int button) => current.Contains("mouse:" + button);
 
@@ -93,7 +86,7 @@ namespace UnityEngine
 
 	public enum ScreenOrientation
 	{
-		Unknown = 0, Portrait = 1, PortraitUpsideDown = 2, LandscapeLeft = 3, Landscape = 3, LandscapeRight = 4, AutoRotation = 5,
+		LandscapeLeft = 3, Landscape = 3, AutoRotation = 5,
 	}
 
 	/// <summary>A phone held in landscape; every value is settable by the host.</summary>
@@ -109,12 +102,11 @@ namespace UnityEngine
 		public static bool autorotateToLandscapeLeft { get; set; } = true;
 		public static bool autorotateToLandscapeRight { get; set; } = true;
 		public static int sleepTimeout { get; set; } = SleepTimeout.SystemSetting;
-		public static bool fullScreen { get; set; } = true;
 
 		internal static void Reset()
 		{
 			width = 1920; height = 1080; dpi = 420f; orientation = ScreenOrientation.LandscapeLeft; sleepTimeout = SleepTimeout.SystemSetting;
-			autorotateToPortrait = autorotateToPortraitUpsideDown = autorotateToLandscapeLeft = autorotateToLandscapeRight = fullScreen = true;
+			autorotateToPortrait = autorotateToPortraitUpsideDown = autorotateToLandscapeLeft = autorotateToLandscapeRight = true;
 		}
 	}
 
@@ -134,26 +126,19 @@ namespace UnityEngine
 	public struct LayerMask
 	{
 		static readonly string[] names = { "Default", "TransparentFX", "Ignore Raycast", "", "Water", "UI", "", "", "MenuUI" };
-		public int value { get; set; }
-		public static implicit operator int(LayerMask m) => m.value;
-		public static implicit operator LayerMask(int v) => new LayerMask { value = v };
 		public static int NameToLayer(string name) => string.IsNullOrEmpty(name) ? -1 : Array.IndexOf(names, name);
 	}
 
-	public enum Space { World = 0, Self = 1 }
+	public enum Space { Self = 1 }
 
 	public enum RuntimePlatform
 	{
-		OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, IPhonePlayer = 8, Android = 11,
-		LinuxPlayer = 13, LinuxEditor = 16, WebGLPlayer = 17,
+		OSXPlayer = 1, IPhonePlayer = 8, Android = 11,
 	}
 
 	public enum SystemLanguage
 	{
-		Afrikaans, Arabic, Basque, Belarusian, Bulgarian, Catalan, Chinese, Czech, Danish, Dutch, English, Estonian, Faroese,
-		Finnish, French, German, Greek, Hebrew, Hungarian, Icelandic, Indonesian, Italian, Japanese, Korean, Latvian, Lithuanian,
-		Norwegian, Polish, Portuguese, Romanian, Russian, SerboCroatian, Slovak, Slovenian, Spanish, Swedish, Thai, Turkish,
-		Ukrainian, Vietnamese, ChineseSimplified, ChineseTraditional, Unknown,
+		English, French, German, Korean,
 	}
 
 	public class MissingComponentException : Exception
@@ -164,24 +149,16 @@ namespace UnityEngine
 	/// <summary>Asynchronous engine work; the stand-in finishes it at once.</summary>
 	public class AsyncOperation : YieldInstruction
 	{
-		public bool isDone => true;
-		public float progress => 1f;
-		public bool allowSceneActivation { get; set; } = true;
 	}
 
 	[AttributeUsage(AttributeTargets.All)] public sealed class SerializeField : Attribute { }
-	[AttributeUsage(AttributeTargets.All)] public sealed class HideInInspector : Attribute { }
-	[AttributeUsage(AttributeTargets.All)] public sealed class TooltipAttribute : Attribute { public readonly string tooltip; public TooltipAttribute(string tooltip) { this.tooltip = tooltip; } }
-	[AttributeUsage(AttributeTargets.All)] public sealed class HeaderAttribute : Attribute { public readonly string header; public HeaderAttribute(string header) { this.header = header; } }
-	[AttributeUsage(AttributeTargets.All)] public sealed class TextAreaAttribute : Attribute { public TextAreaAttribute() { } public TextAreaAttribute(int minLines, int maxLines) { } }
-	[AttributeUsage(AttributeTargets.All)] public sealed class MultilineAttribute : Attribute { public MultilineAttribute() { } public MultilineAttribute(int lines) { } }
-	[AttributeUsage(AttributeTargets.All)] public sealed class RangeAttribute : Attribute { public readonly float min, max; public RangeAttribute(float min, float max) { this.min = min; this.max = max; } }
+	[AttributeUsage(AttributeTargets.All)] public sealed class TooltipAttribute : Attribute { public TooltipAttribute(string tooltip) { } }
+	[AttributeUsage(AttributeTargets.All)] public sealed class TextAreaAttribute : Attribute { public TextAreaAttribute(int minLines, int maxLines) { } }
 
 	[AttributeUsage(AttributeTargets.Class, AllowMultiple = true, Inherited = true)]
 	public sealed class RequireComponent : Attribute
 	{
-		public Type m_Type0, m_Type1;
+		public Type m_Type0;
 		public RequireComponent(Type requiredComponent) { m_Type0 = requiredComponent; }
-		public RequireComponent(Type requiredComponent, Type requiredComponent2) { m_Type0 = requiredComponent; m_Type1 = requiredComponent2; }
 	}
 }

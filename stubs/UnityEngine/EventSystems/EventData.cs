@@ -6,8 +6,6 @@ namespace UnityEngine.EventSystems
 	public abstract class AbstractEventData
 	{
 		public virtual bool used { get; private set; }
-		public virtual void Use() { used = true; }
-		public virtual void Reset() { used = false; }
 	}
 
 	public class BaseEventData : AbstractEventData
@@ -25,7 +23,7 @@ namespace UnityEngine.EventSystems
 
 	public class PointerEventData : BaseEventData
 	{
-		public enum InputButton { Left, Right, Middle }
+		public enum InputButton { Left }
 
 		public PointerEventData(EventSystem eventSystem) : base(eventSystem) { }
 
@@ -51,8 +49,6 @@ namespace UnityEngine.EventSystems
 
 		public static EventFunction<IPointerEnterHandler> pointerEnterHandler { get; } = (h, d) => h.OnPointerEnter(d as PointerEventData);
 		public static EventFunction<IPointerExitHandler> pointerExitHandler { get; } = (h, d) => h.OnPointerExit(d as PointerEventData);
-		public static EventFunction<IPointerDownHandler> pointerDownHandler { get; } = (h, d) => h.OnPointerDown(d as PointerEventData);
-		public static EventFunction<IPointerUpHandler> pointerUpHandler { get; } = (h, d) => h.OnPointerUp(d as PointerEventData);
 		public static EventFunction<IPointerClickHandler> pointerClickHandler { get; } = (h, d) => h.OnPointerClick(d as PointerEventData);
 		public static EventFunction<ISubmitHandler> submitHandler { get; } = (h, d) => h.OnSubmit(d);
 		public static EventFunction<IUpdateSelectedHandler> updateSelectedHandler { get; } = (h, d) => h.OnUpdateSelected(d);

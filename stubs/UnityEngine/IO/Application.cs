@@ -1,14 +1,12 @@
 // Stand-in for the Unity engine: Application and NetworkReachability.
 using System;
 using System.IO;
-using System.Reflection;
 
 namespace UnityEngine
 {
 	public enum NetworkReachability
 	{
 		NotReachable,
-		ReachableViaCarrierDataNetwork,
 		ReachableViaLocalAreaNetwork
 	}
 
@@ -29,22 +27,12 @@ namespace UnityEngine
 
 		public static RuntimePlatform platform => RuntimePlatform.Android;
 		public static bool isEditor => false;
-		public static bool isPlaying => true;
 		public static NetworkReachability internetReachability { get; set; } = NetworkReachability.ReachableViaLocalAreaNetwork;
 		public static SystemLanguage systemLanguage { get; set; } = SystemLanguage.English;
-		public static string version => (Assembly.GetEntryAssembly()?.GetName().Version ?? new Version(1, 0, 0)).ToString(3);
-
-		public static event Action quitting;
 
 		public static void OpenURL(string url)
 		{
 			Debug.Log("OpenURL: " + url);
-		}
-
-		public static void Quit()
-		{
-			Debug.Log("Application.Quit");
-			quitting?.Invoke();
 		}
 	}
 }

@@ -10,7 +10,6 @@ namespace UnityEngine
 		class Store
 		{
 			public Dictionary<string, int> Ints { get; set; } = new Dictionary<string, int>();
-			public Dictionary<string, float> Floats { get; set; } = new Dictionary<string, float>();
 			public Dictionary<string, string> Strings { get; set; } = new Dictionary<string, string>();
 		}
 
@@ -32,17 +31,11 @@ namespace UnityEngine
 		}
 
 		public static void SetInt(string key, int value) { DeleteKey(key); Current.Ints[key] = value; }
-		public static void SetFloat(string key, float value) { DeleteKey(key); Current.Floats[key] = value; }
 		public static void SetString(string key, string value) { DeleteKey(key); Current.Strings[key] = value; }
 
 		public static int GetInt(string key, int defaultValue = 0)
 		{
 			return Current.Ints.TryGetValue(key, out int value) ? value : defaultValue;
-		}
-
-		public static float GetFloat(string key, float defaultValue = 0f)
-		{
-			return Current.Floats.TryGetValue(key, out float value) ? value : defaultValue;
 		}
 
 		public static string GetString(string key, string defaultValue = "")
@@ -53,23 +46,14 @@ namespace UnityEngine
 		public static bool HasKey(string key)
 		{
 			var s = Current;
-			return s.Ints.ContainsKey(key) || s.Floats.ContainsKey(key) || s.Strings.ContainsKey(key);
+			return s.Ints.ContainsKey(key) || s.Strings.ContainsKey(key);
 		}
 
 		public static void DeleteKey(string key)
 		{
 			var s = Current;
 			s.Ints.Remove(key);
-			s.Floats.Remove(key);
 			s.Strings.Remove(key);
-		}
-
-		public static void DeleteAll()
-		{
-			var s = Current;
-			s.Ints.Clear();
-			s.Floats.Clear();
-			s.Strings.Clear();
 		}
 
 		public static void Save()

@@ -13,7 +13,6 @@ namespace UnityEngine
 	public class Renderer : Component
 	{
 		Material instance;
-		public bool enabled { get; set; } = true;
 		public Material sharedMaterial { get; set; }
 
 		/// <summary>The renderer's own material instance, copied from sharedMaterial on first use.</summary>
@@ -27,7 +26,6 @@ namespace UnityEngine
 	public enum RenderMode
 	{
 		ScreenSpaceOverlay,
-		ScreenSpaceCamera,
 		WorldSpace
 	}
 

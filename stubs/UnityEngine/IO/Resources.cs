@@ -9,10 +9,8 @@ namespace UnityEngine
 	{
 		readonly byte[] content;
 
-		public TextAsset(string text) : this(System.Text.Encoding.UTF8.GetBytes(text)) { }
 		internal TextAsset(byte[] content) { this.content = content; }
 
-		public byte[] bytes => content;
 		public string text => WWW.DecodeText(content);
 		public override string ToString() => text;
 	}
@@ -21,7 +19,6 @@ namespace UnityEngine
 	{
 		static readonly string[] imageExtensions = { ".png", ".jpg", ".jpeg" };
 
-		public static Object Load(string path) => Load(path, typeof(Object));
 		public static T Load<T>(string path) where T : Object => Load(path, typeof(T)) as T;
 
 		/// <summary>The first file named &lt;path&gt;.&lt;ext&gt; whose asset (Texture2D for images, else TextAsset) fits systemTypeInstance.</summary>

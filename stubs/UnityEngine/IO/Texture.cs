@@ -41,8 +41,6 @@ namespace UnityEngine
 			}
 		}
 
-		public void Apply() { }
-
 		public byte[] EncodeToPNG()
 		{
 			using (var stream = new MemoryStream())
@@ -51,27 +49,13 @@ namespace UnityEngine
 				return stream.ToArray();
 			}
 		}
-
-		public byte[] EncodeToJPG(int quality = 75)
-		{
-			using (var stream = new MemoryStream())
-			{
-				new ImageWriter().WriteJpg(pixels, w, h, StbImageWriteSharp.ColorComponents.RedGreenBlueAlpha, stream, quality);
-				return stream.ToArray();
-			}
-		}
 	}
 
 	public class Sprite : Object
 	{
-		public Texture2D texture { get; private set; }
-		public Rect rect { get; private set; }
-		public Vector2 pivot { get; private set; }
-		public float pixelsPerUnit { get; private set; }
-
 		public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit = 100f)
 		{
-			return new Sprite { texture = texture, rect = rect, pivot = new Vector2(pivot.x * rect.width, pivot.y * rect.height), pixelsPerUnit = pixelsPerUnit };
+			return new Sprite();
 		}
 	}
 }

@@ -116,17 +116,7 @@ namespace UnityEngine
 			fields.Add(new KeyValuePair<string, string>(fieldName, value));
 		}
 
-		public void AddField(string fieldName, int i)
-		{
-			AddField(fieldName, i.ToString());
-		}
-
 		public byte[] data => Encoding.UTF8.GetBytes(string.Join("&",
 			fields.Select(f => WebUtility.UrlEncode(f.Key) + "=" + WebUtility.UrlEncode(f.Value))));
-
-		public Dictionary<string, string> headers => new Dictionary<string, string>
-		{
-			{ "Content-Type", "application/x-www-form-urlencoded" }
-		};
 	}
 }

@@ -27,12 +27,6 @@ namespace UnityEngine
 			size = hi - lo;
 		}
 
-		public bool IntersectRay(Ray ray)
-		{
-			float distance;
-			return IntersectRay(ray, out distance);
-		}
-
 		/// <summary>Slab test; distance is where the ray enters the box (0 when it starts inside).</summary>
 		public bool IntersectRay(Ray ray, out float distance)
 		{

@@ -18,7 +18,7 @@ namespace UnityEngine
 				float distance;
 				if (collider.bounds.IntersectRay(ray, out distance) && distance <= maxDistance && (!found || distance < hitInfo.distance))
 				{
-					hitInfo = new RaycastHit { collider = collider, distance = distance, point = ray.GetPoint(distance) };
+					hitInfo = new RaycastHit { collider = collider, distance = distance };
 					found = true;
 				}
 			}

@@ -11,12 +11,12 @@ namespace UnityEngine.Purchasing.Extension
 
 namespace UnityEngine.Purchasing
 {
-	public enum ProductType { Consumable, NonConsumable, Subscription }
-	public enum AndroidStore { GooglePlay, AmazonAppStore }
-	public enum FakeStoreUIMode { Default, StandardUser, DeveloperUser }
-	public enum InitializationFailureReason { PurchasingUnavailable, NoProductsAvailable, AppNotKnown }
-	public enum PurchaseFailureReason { PurchasingUnavailable, ExistingPurchasePending, ProductUnavailable, SignatureInvalid, UserCancelled, PaymentDeclined, DuplicateTransaction, Unknown }
-	public enum PurchaseProcessingResult { Complete, Pending }
+	public enum ProductType { Consumable, NonConsumable }
+	public enum AndroidStore { GooglePlay }
+	public enum FakeStoreUIMode { StandardUser }
+	public enum InitializationFailureReason { PurchasingUnavailable, NoProductsAvailable }
+	public enum PurchaseFailureReason { PurchasingUnavailable, ProductUnavailable, PaymentDeclined }
+	public enum PurchaseProcessingResult { Complete }
 
 	public class ProductDefinition
 	{
@@ -118,7 +118,6 @@ namespace UnityEngine.Purchasing
 	public class ConfigurationBuilder : IGooglePlayConfiguration
 	{
 		internal readonly HashSet<ProductDefinition> products = new HashSet<ProductDefinition>();
-		internal string googlePublicKey;
 
 		public static ConfigurationBuilder Instance(IPurchasingModule first, params IPurchasingModule[] rest) => new ConfigurationBuilder();
 
@@ -130,6 +129,6 @@ namespace UnityEngine.Purchasing
 
 		public T Configure<T>() => (T)(object)this;
 
-		void IGooglePlayConfiguration.SetPublicKey(string key) => googlePublicKey = key;
+		void IGooglePlayConfiguration.SetPublicKey(string key) { }
 	}
 }

@@ -13,9 +13,6 @@ namespace UnityEngine
 	public struct UILineInfo
 	{
 		public int startCharIdx;
-		public int height;
-		public float topY;
-		public float leading;
 	}
 
 	/// <summary>
@@ -27,7 +24,6 @@ namespace UnityEngine
 		readonly List<UILineInfo> lineList = new List<UILineInfo>();
 
 		public int lineCount => lineList.Count;
-		public IList<UILineInfo> lines => lineList;
 		public UILineInfo[] GetLinesArray() => lineList.ToArray();
 
 		public void Invalidate() { lineList.Clear(); }
@@ -69,7 +65,7 @@ namespace UnityEngine
 				column++;
 			}
 			for (int l = 0; l < starts.Count && l < maxLines; l++)
-				lineList.Add(new UILineInfo { startCharIdx = starts[l], height = (int)Math.Round(lineHeight), topY = -l * lineHeight, leading = 0f });
+				lineList.Add(new UILineInfo { startCharIdx = starts[l] });
 			return true;
 		}
 	}

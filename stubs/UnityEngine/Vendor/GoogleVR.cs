@@ -31,12 +31,6 @@ public class GvrController : MonoBehaviour
 	public static bool AppButtonUp => VendorRunner.IsPressed("Gvr.App");
 
 	public static bool ClickButtonUp => VendorRunner.IsPressed("Gvr.Click");
-
-	/// <summary>The app button is released during the next frame.</summary>
-	public static void PressApp() => VendorRunner.Press("Gvr.App");
-
-	/// <summary>The touchpad click is released during the next frame.</summary>
-	public static void PressClick() => VendorRunner.Press("Gvr.Click");
 }
 
 /// <summary>Daydream pointer module: a controller click submits the selected object.</summary>

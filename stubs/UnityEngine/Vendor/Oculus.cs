@@ -15,13 +15,10 @@ public class OVRManager : MonoBehaviour
 public static class OVRInput
 {
 	[Flags]
-	public enum Button { None = 0, One = 1, Two = 2, Back = 0x200000 }
+	public enum Button { One = 1 }
 
 	[Flags]
-	public enum Controller { None = 0, Touchpad = 0x08000000, Active = unchecked((int)0x80000000) }
+	public enum Controller { Active = unchecked((int)0x80000000) }
 
 	public static bool GetDown(Button virtualMask, Controller controllerMask = Controller.Active) => VendorRunner.IsPressed("OVR." + virtualMask);
-
-	/// <summary>The button goes down during the next frame.</summary>
-	public static void Press(Button button) => VendorRunner.Press("OVR." + button);
 }

@@ -4,9 +4,9 @@ using UnityEngine;
 
 public class OneSignal
 {
-	public enum LOG_LEVEL { NONE, FATAL, ERROR, WARN, INFO, DEBUG, VERBOSE }
+	public enum LOG_LEVEL { NONE, INFO, VERBOSE }
 
-	public enum OSInFocusDisplayOption { None, InAppAlert, Notification }
+	public enum OSInFocusDisplayOption { Notification }
 
 	public delegate void NotificationReceived(OSNotification notification);
 
@@ -28,10 +28,9 @@ public class OneSignal
 	{
 		internal string appID;
 		internal NotificationReceived received;
-		internal OSInFocusDisplayOption display = OSInFocusDisplayOption.InAppAlert;
 
 		public UnityBuilder HandleNotificationReceived(NotificationReceived handler) { received = handler; return this; }
-		public UnityBuilder InFocusDisplaying(OSInFocusDisplayOption option) { display = option; return this; }
+		public UnityBuilder InFocusDisplaying(OSInFocusDisplayOption option) { return this; }
 
 		public void EndInit()
 		{
@@ -44,7 +43,6 @@ public class OneSignal
 public class OSNotification
 {
 	public OSNotificationPayload payload;
-	public bool isAppInFocus;
 }
 
 public class OSNotificationPayload

@@ -31,13 +31,6 @@ namespace UnityEngine
 			later.Add(new KeyValuePair<int, Action>(Time.frameCount, action));
 		}
 
-		/// <summary>Holds a button down during the next frame.</summary>
-		internal static void Press(string button)
-		{
-			Ensure();
-			pressed[button] = Time.frameCount;
-		}
-
 		internal static bool IsPressed(string button) => pressed.TryGetValue(button, out var frame) && frame < Time.frameCount;
 
 		void Update()
