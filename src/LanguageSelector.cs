@@ -22,14 +22,8 @@ public class LanguageSelector : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Saves the language (a SystemLanguage value, for button events); the scene restarts in it on
-	/// the main menu.
+	/// Saves the language; the scene restarts in it on the main menu.
 	/// </summary>
-	public void SetLanguage(int language)
-	{
-		SetLanguage((SystemLanguage)language);
-	}
-
 	public void SetLanguage(SystemLanguage language)
 	{
 		LocalizationSupport.CurrentLanguage = language;
