@@ -77,11 +77,13 @@ namespace Evtelio.Tests
 			Assert.Equal("1.0.0", PlayerPrefs.GetString("lastAppVersion"));
 		}
 
-		// J3: a "new_content" push asks, and Yes reloads every block behind the reloading screen.
+		// J3: a push of another type asks nothing; a "new_content" push asks, and Yes reloads every block behind the reloading screen.
 		[Fact]
 		public void NewContentPush_AsksAndYesReloadsBehindTheReloadingScreen()
 		{
 			App.ToMainMenu();
+			App.Do("push other", "wait 1");
+			Assert.DoesNotContain("New rides", App.Shows);
 			App.Do("push new_content");
 			Assert.True(App.Until(() => App.Shows.Contains("New rides are available. Do you want to load them now?"), 5f));
 			Assert.False(EvtelioGame.NewDataReceived);

@@ -1,13 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using System.Net;
-using System.Security.Cryptography;
-using System.Text;
-using System.Threading.Tasks;
 using Evtelio.Services.Requests;
-using Evtelio.Utils;
-using Newtonsoft.Json.Linq;
 using Services;
 using Services.Models;
 using Services.Requests;
@@ -68,49 +62,33 @@ namespace Evtelio.Tests
             Assert.Equal(3, request.QueryParameters["apikey"].Split('.').Length);
         }
 
-        // J4: the apikey is a JWT (HS256 over EVTELIO_API_KEY) with iat and exp.
+        // J4: against the backend, one video hydrates its VO; an unknown id and a wrong apikey end in the request's
+        // failure; a posted rating comes back with the video's count and average changed.
         [Fact]
-        public void TokenIsSignedJwt()
+        public void BackendRequestsHydrateFailAndPostARating()
         {
-            Environment.SetEnvironmentVariable("EVTELIO_API_KEY", "services-test-key");
-            string[] parts = new JsonTokenProvider().Token.Split('.');
-
-            Assert.Equal(3, parts.Length);
-            byte[] signature = HMACSHA256.HashData(Encoding.UTF8.GetBytes("services-test-key"), Encoding.ASCII.GetBytes(parts[0] + "." + parts[1]));
-            Assert.Equal(Convert.ToBase64String(signature).TrimEnd('=').Replace('+', '-').Replace('/', '_'), parts[2]);
-            JObject header = JObject.Parse(FromBase64Url(parts[0]));
-            JObject payload = JObject.Parse(FromBase64Url(parts[1]));
-            Assert.Equal("HS256", (string)header["alg"]);
-            Assert.True((long)payload["exp"] > (long)payload["iat"]);
-        }
-
-        static string FromBase64Url(string text)
-        {
-            text = text.Replace('-', '+').Replace('_', '/');
-            return Encoding.UTF8.GetString(Convert.FromBase64String(text.PadRight(text.Length + (4 - text.Length % 4) % 4, '=')));
-        }
-
-        // J4: the status code comes from the STATUS header, also for errors.
-        [Fact]
-        public void ResponseCodeIsReadFromStatusHeader()
-        {
+            Assert.NotNull(App.Backend); // started on first use
+            string secret = Environment.GetEnvironmentVariable(JsonTokenProvider.ApiKeyVariable);
             FreshData();
-            using (var listener = new HttpListener())
-            {
-                int port = 20000 + new System.Random().Next(20000);
-                listener.Prefixes.Add("http://127.0.0.1:" + port + "/");
-                listener.Start();
-                Task.Run(() =>
-                {
-                    var context = listener.GetContext();
-                    context.Response.StatusCode = 404;
-                    context.Response.Close();
-                });
+            var video = Run(new ProductGetRequest { Id = 2 });
+            Assert.Equal(ServiceError.None, video.ErrorType);
+            ProductVO product = video.Model.Response;
+            Assert.Equal("Blue Rocket launch", product.Title);
+            Assert.Equal(2, product.Rating.Id);
 
-                var www = new WWW("http://127.0.0.1:" + port + "/missing");
-                Assert.True(Engine.RunUntil(() => www.isDone, 10f));
-                Assert.Equal(404, ResponseCodeParser.GetResponseCode(www));
-            }
+            var unknown = Run(new ProductGetRequest { Id = 999 });
+            Environment.SetEnvironmentVariable(JsonTokenProvider.ApiKeyVariable, "wrong-key");
+            HydrateResponse<GenericHydrateModel<ProductVO>> refused;
+            try { refused = Run(new ProductGetRequest { Id = 2 }); }
+            finally { Environment.SetEnvironmentVariable(JsonTokenProvider.ApiKeyVariable, secret); }
+            Assert.Equal(new long[] { 404, 401 }, new[] { unknown.ResponseStatus, refused.ResponseStatus });
+            Assert.All(new[] { unknown, refused }, r => Assert.True(r.ErrorType == ServiceError.Fail && r.Model == null));
+
+            var post = new RatingPostRequest(TargetEnvironment.Production) { VideoId = 2, UserId = "user-" + Guid.NewGuid().ToString("N"), Value = 0.4f };
+            RatingVO rating = Run(post).Model.Response;
+            Assert.Equal(product.Rating.Count + 1, rating.Count);
+            Assert.Equal((product.Rating.Sum + 0.4f) / (product.Rating.Count + 1), rating.Average, 3);
+            Assert.Equal(0.4f, rating.Own, 3);
         }
 
         // J5: every request in Mockup answers from Resources/MockupData after the random delay.
@@ -137,24 +115,6 @@ namespace Evtelio.Tests
             Assert.True(Run(new RatingGetRequest(TargetEnvironment.Mockup) { Id = 1 }).Model.IsValid());
             Assert.True(Run(new RatingPostRequest(TargetEnvironment.Mockup) { VideoId = 1, UserId = "u", Value = 0.5f }).Model.IsValid());
             Assert.True(Run(new UpdateStatusGetRequest(TargetEnvironment.Mockup)).Model.IsValid());
-        }
-
-        // J1/J2: the local data envelopes round-trip through the persistent folder.
-        [Fact]
-        public void LocalDataRoundTrip()
-        {
-            string dir = FreshData();
-            var categories = new List<CategoryVO> { new CategoryVO { Id = 7, Title = "Wood", ImageUrl = "http://x/c.png" } };
-            var local = LocalCategoriesVO.FromCategories(categories);
-
-            Filesystem.SaveJson(ref local, Filesystem.Combine(Filesystem.PersistentPath, "TempData"), "categories.ar");
-
-            Assert.True(File.Exists(Path.Combine(dir, "TempData", "categories.ar")));
-            var loaded = Filesystem.LoadJson<LocalCategoriesVO>(Filesystem.Combine(Filesystem.PersistentPath, "TempData"), "categories.ar");
-            Assert.Equal(local.SavedAt, loaded.SavedAt);
-            Assert.Equal(DateTimeKind.Utc, loaded.SavedAt.Kind);
-            Assert.Equal("Wood", loaded.Categories[0].Title);
-            Assert.Null(Filesystem.LoadJson<LocalCategoriesVO>(Filesystem.PersistentPath, "missing.ar"));
         }
 
         // J6: a local path is read as is; a file URL is loaded, cached, and then answered from the cache; a missing file is

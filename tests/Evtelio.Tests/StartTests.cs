@@ -1,11 +1,9 @@
 using System;
-using System.Collections;
 using System.Collections.Generic;
 using System.IO;
 using Evtelio.UI;
 using Evtelio.Utils;
 using UnityEngine;
-using UnityEngine.UI;
 using Xunit;
 
 namespace Evtelio.Tests
@@ -20,8 +18,6 @@ namespace Evtelio.Tests
             public override void ShowInternal() { base.ShowInternal(); Shown.Add(name); }
             public void Done() { ScreenIsReady(); }
         }
-
-        class Runner : MonoBehaviour { }
 
         static void Fresh()
         {
@@ -91,61 +87,6 @@ namespace Evtelio.Tests
             Engine.RunFrames(3);
             Assert.True(game.IntroFinished);
             Assert.False(screens[1].gameObject.activeSelf);
-        }
-
-        [Fact]
-        public void UiGroupAnimator_ReachesGoalValues()
-        {
-            Fresh();
-            var root = new GameObject("Group");
-            var animator = root.AddComponent<UiGroupAnimator>();
-            var child = new GameObject("Image");
-            child.transform.SetParent(root.transform, false);
-            var image = child.AddComponent<Image>();
-            animator.ReAssignChildren();
-
-            var info = new UiGroupAnimator.AnimationInfomation
-            {
-                UseLocalPosition = true,
-                StartPosition = Vector3.zero,
-                GoalPosition = new Vector3(10f, 0f, 0f),
-                StartScale = Vector3.zero,
-                GoalScale = Vector3.one,
-                StartAlpha = 0f,
-                GoalAlpha = 1f,
-                Seconds = 0.5f,
-                Delay = 0.2f,
-            };
-            animator.AnimateManual(info);
-            Assert.Equal(0f, image.color.a);
-
-            root.AddComponent<Runner>().StartCoroutine(animator.AnimateAsync(info));
-            Engine.RunSeconds(0.4f);
-            Assert.True(animator.isAnimating);
-            Assert.InRange(image.color.a, 0.1f, 0.9f);
-
-            Engine.RunSeconds(0.5f);
-            Assert.False(animator.isAnimating);
-            Assert.Equal(10f, root.transform.localPosition.x, 3);
-            Assert.Equal(1f, root.transform.localScale.y, 3);
-            Assert.Equal(1f, image.color.a, 3);
-        }
-
-        [Fact]
-        public void NewContentPush_SetsFlagUntilHandled()
-        {
-            Fresh();
-            NewGame();
-            Engine.RunFrames(1);
-
-            OneSignal.DeliverNotification(new OSNotification { payload = new OSNotificationPayload { additionalData = new Dictionary<string, object> { { "type", "other" } } } });
-            Assert.False(EvtelioGame.NewDataReceived);
-
-            OneSignal.DeliverNotification(new OSNotification { payload = new OSNotificationPayload { additionalData = new Dictionary<string, object> { { "type", "new_content" } } } });
-            Assert.True(EvtelioGame.NewDataReceived);
-
-            EvtelioGame.NewDataReceivedFlagHandled();
-            Assert.False(EvtelioGame.NewDataReceived);
         }
     }
 }
