@@ -109,7 +109,7 @@ namespace EvtelioHost
 			ExecuteEvents.Execute(go, new PointerEventData(EventSystem.current), ExecuteEvents.pointerClickHandler);
 		}
 
-		/// <summary>What the screen shows: the current menu screen, the open dialogs and every visible text and button.</summary>
+		/// <summary>What the screen shows: the current menu screen, the open dialogs, every visible text and button, and the sounds playing.</summary>
 		public static string Describe()
 		{
 			var sb = new System.Text.StringBuilder();
@@ -122,6 +122,8 @@ namespace EvtelioHost
 				Text label = b.GetComponentInChildren<Text>();
 				sb.AppendLine("  button " + b.name + (label != null && !string.IsNullOrEmpty(label.text) ? " [" + label.text + "]" : ""));
 			}
+			foreach (AudioSource a in UnityEngine.Object.FindObjectsOfType<AudioSource>().Where(a => a.isPlaying))
+				sb.AppendLine("  sound " + a.name);
 			return sb.ToString().TrimEnd();
 		}
 	}

@@ -133,12 +133,16 @@ namespace Evtelio.Tests
 			App.Do("tap OK", "wait 1");
 			Assert.False(popup.IsOpen);
 
-			int clicks = UiSFX.Instance.ClickCount;
-			App.Do("tap Mute");
+			AudioSource click = Program.Find("ClickSound").GetComponent<AudioSource>();
+			AudioSource loop = Program.Find("MenuMusic").GetComponent<AudioSource>();
+			Assert.True(loop.isPlaying);
+			App.Do("tap Mute", "wait 1");
 			Assert.True(UiSFX.Instance.Muted);
-			App.Do("tap Impressum", "wait 1");
+			Assert.False(loop.isPlaying);
+			App.Do("tap Impressum");
+			Assert.False(click.isPlaying);
+			App.Do("wait 1");
 			Assert.Equal(Screen.Impressum, Current);
-			Assert.Equal(clicks + 1, UiSFX.Instance.ClickCount);
 		}
 
 		[Fact]

@@ -3,12 +3,18 @@ using UnityEngine;
 namespace Evtelio.UI
 {
     /// <summary>
-    /// Menu sounds: a click per button press and the background loop of the menus. The mute choice
-    /// is kept in PlayerPrefs.
+    /// Menu sounds: a click per button press and the background loop of the menus, each played by
+    /// an AudioSource of the scene. The mute choice is kept in PlayerPrefs.
     /// </summary>
     public class UiSFX : MonoBehaviour
     {
         public const string MutedPrefsKey = "UiSFXMuted";
+
+        [SerializeField]
+        private AudioSource clickSource;
+
+        [SerializeField]
+        private AudioSource loopSource;
 
         private static UiSFX instance;
 
@@ -20,10 +26,6 @@ namespace Evtelio.UI
                 {
                     instance = FindObjectOfType<UiSFX>();
                 }
-                if (instance == null)
-                {
-                    instance = new GameObject("UiSFX").AddComponent<UiSFX>();
-                }
                 return instance;
             }
         }
@@ -32,11 +34,6 @@ namespace Evtelio.UI
         {
             get { return PlayerPrefs.GetInt(MutedPrefsKey, 0) == 1; }
         }
-
-        /// <summary>
-        /// Clicks played (muted clicks are not counted).
-        /// </summary>
-        public int ClickCount { get; private set; }
 
         private void Awake()
         {
@@ -48,26 +45,44 @@ namespace Evtelio.UI
             instance = this;
         }
 
+        private void Start()
+        {
+            StartLoop();
+        }
+
         public void Click()
         {
             if (!Muted)
             {
-                ClickCount++;
+                clickSource.Play();
             }
         }
 
         public void StartLoop()
         {
+            if (!Muted && !loopSource.isPlaying)
+            {
+                loopSource.Play();
+            }
         }
 
         public void StopLoop()
         {
+            loopSource.Stop();
         }
 
         public void MuteToggle()
         {
             PlayerPrefs.SetInt(MutedPrefsKey, Muted ? 0 : 1);
             PlayerPrefs.Save();
+            if (Muted)
+            {
+                StopLoop();
+            }
+            else
+            {
+                StartLoop();
+            }
         }
     }
 }
