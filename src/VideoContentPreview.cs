@@ -1,13 +1,18 @@
 using Evtelio;
 using Evtelio.Event;
-using UnityEngine;
+using Evtelio.UI;
 
 /// <summary>
-/// Sits on the VideoDetail screen and handles the end and the error of a video started there:
-/// it switches back from the player to VideoDetail, and on an error then shows the error popup.
-/// Its Buy button buys the chosen video.
+/// The VideoDetail screen's ViewController. It handles the end and the error of a video started
+/// there: it switches back from the player to VideoDetail, and on an error then shows the error popup.
+/// Its Buy button buys the chosen video. Going back aborts a video that is still loading.
 /// </summary>
-public class VideoContentPreview : MonoBehaviour {
+public class VideoContentPreview : ViewController {
+
+	public override void OnVRBackButtonInteractionDetected(){
+		VideoSetup.Instance.StopBuffering ();
+		base.OnVRBackButtonInteractionDetected ();
+	}
 
 	public void OnBuyClicked(){
 		EvtelioGame.Instance.Purchaser.BuyProductById (DataVOUtils.GetStoreIdentifierFromProduct (VideoSetup.Instance.CurrentProduct));

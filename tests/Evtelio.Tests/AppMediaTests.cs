@@ -118,6 +118,18 @@ namespace Evtelio.Tests
 		}
 
 		[Fact]
+		public void J12_EscapeWhileTheVideoLoads_AbortsIt_TheNextPlayPlaysAndReturns()
+		{
+			ToDetail();
+			App.Do("tap Play", "key Escape", "wait 4");
+			Assert.Equal(S.VideoSelection, Current);
+			Assert.False(Ump.IsPlaying);
+			App.Do("tap VideoItem1", "wait 1", "tap Play");
+			Assert.True(App.Until(() => Current == S.VideoPlayer, 5f));
+			Assert.True(App.Until(() => Current == S.VideoDetail, 10f));
+		}
+
+		[Fact]
 		public void J12_UnopenableUrl_EndsInErrorHandlerAndDetailErrorPopup()
 		{
 			ToDetail();
