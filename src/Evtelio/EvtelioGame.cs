@@ -164,10 +164,6 @@ namespace Evtelio
         /// </summary>
         private void OnDataReady(object sender, EventArgs args)
         {
-            // The proxy also raises the event while nothing is loaded (e.g. offline without cached data).
-            if (!ServiceProxy.IsLoadingReady)
-                return;
-
             var products = new HashSet<ProductDefinition>();
             var ids = new HashSet<string>();
 

@@ -126,6 +126,7 @@ namespace Services {
             } else {
 				callback.Invoke(null);
             }
+            request.Dispose();
         }
 
         protected void OnComplete (ImageLoaderResult result) {

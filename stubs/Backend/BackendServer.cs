@@ -135,7 +135,7 @@ namespace Backend
 			NameValueCollection form = HttpUtility.ParseQueryString(body);
 			int videoId = Int(form["videoId"], -1);
 			string user = form["userIdentifier"];
-			if (!float.TryParse((form["value"] ?? "").Replace(',', '.'), NumberStyles.Float, CultureInfo.InvariantCulture, out float value)
+			if (!float.TryParse(form["value"], NumberStyles.Float, CultureInfo.InvariantCulture, out float value)
 				|| value < 0f || value > 1f || string.IsNullOrEmpty(user))
 				return Json(400, Error("videoId, userIdentifier and a value from 0 to 1 are needed"));
 			if (!VideoIds().Contains(videoId))

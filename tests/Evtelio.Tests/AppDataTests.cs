@@ -138,6 +138,28 @@ namespace Evtelio.Tests
 			Assert.False(Proxy.IsLoadingReady);
 		}
 
+		// J1, J2: with the backend down at start, the saved data is used and purchasing starts; without it an error is raised.
+		[Fact]
+		public void BackendDownAtStart_UsesTheSavedData_ElseRaisesAnError()
+		{
+			string data = App.Start();
+			Assert.True(App.Until(() => Proxy.IsLoadingReady, 60f));
+			App.BackendDown(true);
+			try
+			{
+				using (var log = new Log())
+				{
+					App.Start(data);
+					Assert.True(App.Until(() => log.Count("[IAP] Data ready with") == 1, 10f));
+				}
+				bool error = false;
+				App.Start();
+				Proxy.OnErrorOccured += (sender, args) => error = true;
+				Assert.True(App.Until(() => error, 10f));
+			}
+			finally { App.BackendDown(false); }
+		}
+
 		// J7: the animated intro's skip ends it before its timer.
 		[Fact]
 		public void AnimatedIntroSkip_EndsItBeforeTheTimer()

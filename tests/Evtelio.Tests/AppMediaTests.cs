@@ -277,17 +277,17 @@ namespace Evtelio.Tests
 			{
 				PermissionRequester.permissionNames = new List<string> { yes };
 				Assert.False(PermissionRequester.CheckPermission());
-				bool? anyDenied = null;
-				PermissionRequester.RequestPermissions(d => anyDenied = d);
-				Assert.True(App.Until(() => anyDenied != null, 1f));
-				Assert.False(anyDenied.Value);
+				bool? allGranted = null;
+				PermissionRequester.RequestPermissions(g => allGranted = g);
+				Assert.True(App.Until(() => allGranted != null, 1f));
+				Assert.True(allGranted.Value);
 				Assert.True(PermissionRequester.CheckPermission());
 
 				PermissionRequester.permissionNames = new List<string> { yes, no };
-				anyDenied = null;
-				PermissionRequester.RequestPermissions(d => anyDenied = d);
-				Assert.True(App.Until(() => anyDenied != null, 1f));
-				Assert.True(anyDenied.Value);
+				allGranted = null;
+				PermissionRequester.RequestPermissions(g => allGranted = g);
+				Assert.True(App.Until(() => allGranted != null, 1f));
+				Assert.False(allGranted.Value);
 				Assert.False(PermissionRequester.CheckPermission());
 			}
 			finally

@@ -9,7 +9,11 @@ namespace Evtelio.Tests
 		public void FirstStart_LoadsEveryBlockIntoFilesAndCache_ThenOffersTheLanguageChoice()
 		{
 			string data = App.Start();
-			Assert.True(App.Until(() => EvtelioGame.Instance.ServiceProxy.IsLoadingReady, 60f));
+			var proxy = EvtelioGame.Instance.ServiceProxy;
+			var readyWithData = new System.Collections.Generic.List<bool>();
+			proxy.OnDataReady += (sender, args) => readyWithData.Add(proxy.IsLoadingReady);
+			Assert.True(App.Until(() => proxy.IsLoadingReady, 60f));
+			Assert.Equal(new[] { true }, readyWithData);
 			foreach (string file in new[] { "categories.ar", "parks.ar", "coasters.ar", "tickets.ar", "videos.ar", "events.ar" })
 				Assert.True(File.Exists(Path.Combine(data, "TempData", file)), file);
 			Assert.NotEmpty(Directory.GetFiles(Path.Combine(data, "ImageCache")));

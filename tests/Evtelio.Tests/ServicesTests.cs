@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using Evtelio.Services.Requests;
 using Services;
 using Services.Models;
@@ -62,8 +63,9 @@ namespace Evtelio.Tests
             Assert.Equal(3, request.QueryParameters["apikey"].Split('.').Length);
         }
 
-        // J4: against the backend, one video hydrates its VO; an unknown id and a wrong apikey end in the request's
-        // failure; a posted rating comes back with the video's count and average changed.
+        // J4: against the backend, one video hydrates its VO, and a ticket with a null store id; an unknown id and a
+        // wrong apikey end in the request's failure; a rating posted under a comma-decimal culture, by a user whose
+        // id holds query characters, comes back with the video's count and average changed and as the user's own.
         [Fact]
         public void BackendRequestsHydrateFailAndPostARating()
         {
@@ -75,6 +77,8 @@ namespace Evtelio.Tests
             ProductVO product = video.Model.Response;
             Assert.Equal("Blue Rocket launch", product.Title);
             Assert.Equal(2, product.Rating.Id);
+            StoreIdVO ticketIds = Run(new TicketGetRequest(TargetEnvironment.Production) { Id = 2 }).Model.Response.StoreBundleIDs;
+            Assert.Equal((null, "com.evtelio.ticket2"), (ticketIds.Apple, ticketIds.Google));
 
             var unknown = Run(new ProductGetRequest { Id = 999 });
             Environment.SetEnvironmentVariable(JsonTokenProvider.ApiKeyVariable, "wrong-key");
@@ -84,11 +88,16 @@ namespace Evtelio.Tests
             Assert.Equal(new long[] { 404, 401 }, new[] { unknown.ResponseStatus, refused.ResponseStatus });
             Assert.All(new[] { unknown, refused }, r => Assert.True(r.ErrorType == ServiceError.Fail && r.Model == null));
 
-            var post = new RatingPostRequest(TargetEnvironment.Production) { VideoId = 2, UserId = "user-" + Guid.NewGuid().ToString("N"), Value = 0.4f };
-            RatingVO rating = Run(post).Model.Response;
+            string user = "user&id=" + Guid.NewGuid().ToString("N") + " #1";
+            var culture = System.Globalization.CultureInfo.CurrentCulture;
+            System.Globalization.CultureInfo.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
+            RatingVO rating;
+            try { rating = Run(new RatingPostRequest(TargetEnvironment.Production) { VideoId = 2, UserId = user, Value = 0.4f }).Model.Response; }
+            finally { System.Globalization.CultureInfo.CurrentCulture = culture; }
             Assert.Equal(product.Rating.Count + 1, rating.Count);
             Assert.Equal((product.Rating.Sum + 0.4f) / (product.Rating.Count + 1), rating.Average, 3);
             Assert.Equal(0.4f, rating.Own, 3);
+            Assert.Equal(0.4f, Run(new RatingsGetRequest(TargetEnvironment.Production) { UserId = user }).Model.Response.Ratings.Single(r => r.Id == 2).Own, 3);
         }
 
         // J5: every request in Mockup answers from Resources/MockupData after the random delay.

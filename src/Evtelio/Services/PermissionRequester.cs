@@ -46,9 +46,8 @@ namespace Evtelio.Services
                 foreach (var item in permissionList) {
                     Calladex.RemoteLog.Log("Debug", "Permission: " + item.Name + " Status: " + (item.Granted ? "Granted" : "Denied"));
                 }
-                // Passes true when at least one permission was denied and false when all were
-                // granted, the opposite sense of CheckPermission.
-                onFinischedCallback(permissionList.Any(x => !x.Granted));
+                // True only when every requested permission was granted, as in CheckPermission.
+                onFinischedCallback(permissionList.All(x => x.Granted));
 
             });
         }

@@ -244,6 +244,12 @@ namespace Evtelio.Services
                 return;
             }
 
+            // A block whose list has not come yet (a fresh install, or a request still pending)
+            // keeps the load waiting.
+            if (AvailableCategories == null || AvailableParks == null || AvailableCoasters == null ||
+                AvailableTickets == null || AvailableCoasterProducts == null)
+                return;
+
             // An early return leaves the flag set, so the same block is checked again on the next
             // FixedUpdate. The flags clear in a fixed order (categories, parks, coasters, tickets,
             // products), and a later block is not looked at while an earlier one is still missing
@@ -338,33 +344,33 @@ namespace Evtelio.Services
 
         /// <summary>
         /// This only refills the queue in the same order the loaders use. Inactive products are
-        /// again left out, matching what FixedUpdate checks.
+        /// again left out, matching what FixedUpdate checks; a block that failed to load adds nothing.
         /// </summary>
         protected void requestAssetImg()
         {
-            foreach (var category in AvailableCategories)
+            foreach (var category in AvailableCategories ?? new List<CategoryVO>())
             {
                 imgRequestQueue.Enqueue(category.ImageUrl);
             }
 
-			foreach (var park in AvailableParks)
+			foreach (var park in AvailableParks ?? new List<ParkVO>())
 			{
 				imgRequestQueue.Enqueue(park.LogoUrl);
 			}
 
-            foreach (var coaster in AvailableCoasters)
+            foreach (var coaster in AvailableCoasters ?? new List<CoasterVO>())
             {
                 imgRequestQueue.Enqueue(coaster.ImageUrl);
             }
 
-            foreach (var ticket in AvailableTickets)
+            foreach (var ticket in AvailableTickets ?? new List<TicketVO>())
             {
                 imgRequestQueue.Enqueue(ticket.Images.Overview);
                 imgRequestQueue.Enqueue(ticket.Images.Selection);
                 imgRequestQueue.Enqueue(ticket.Images.Ticket);
             }
 
-            foreach (var product in AllAvailableProducts)
+            foreach (var product in AllAvailableProducts ?? new List<ProductVO>())
             {
                 if (product.State != ProductVO.ProductState.Published)
                     continue;
@@ -531,7 +537,6 @@ namespace Evtelio.Services
           }
 
 			SendUpdateStatusRequest( result => {
-				// A null status ends here without loading anything or raising any event.
 				if (result != null)
 				{
 					// A positive difference means the server's copy is strictly newer than the
@@ -551,6 +556,11 @@ namespace Evtelio.Services
 						updateRatings ();
 					}
 				}
+				// A null status keeps the local data: ready when every block is there, else an error.
+				else if (IsLoadingReady && OnDataReady != null)
+					OnDataReady(this, new EventArgs());
+				else if (!IsLoadingReady && OnErrorOccured != null)
+					OnErrorOccured(this, new EventArgs());
 			});
 		}
 

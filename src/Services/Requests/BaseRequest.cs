@@ -251,7 +251,7 @@ namespace Services.Requests
                 }
 
                 queryString += (keyValuePair.Key + BaseRequest<TResponse>.KVDissotiator);
-                queryString += keyValuePair.Value;
+                queryString += Uri.EscapeDataString(keyValuePair.Value);
                 isSecondary = true;
             }
 

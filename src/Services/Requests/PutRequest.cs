@@ -20,14 +20,13 @@ namespace Services.Requests {
 		}
 
 		/// <summary>
-		/// Headers are not passed here, so the override header set above does not reach this
-		/// request.
+		/// The body plus the headers, so the override header set above goes with it.
 		/// </summary>
 		protected override WWW CreateWww()
 		{
 			//http://docs.unity3d.com/ScriptReference/WWW.html
 			var data = CreateBinaryData();
-			var www = new WWW(Url, data);
+			var www = new WWW(Url, data, Headers);
 			return www;
 		}
 

@@ -47,6 +47,7 @@ namespace Services.Response {
 			InternalErrorMessage = www.error;
 			ErrorType = www.error != null ? ServiceError.Fail : ServiceError.None;
 			Text = www.text;
+			BinaryData = www.bytes;
 
 			// Success means only that WWW reported no error; the status code is not checked here.
 			return www.error == null;

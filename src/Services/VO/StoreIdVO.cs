@@ -10,13 +10,13 @@ namespace Services.VO
     {
         public StoreIdVO() { }
 
-        [JsonProperty(PropertyName = "apple", Required = Required.Always)]
+        [JsonProperty(PropertyName = "apple", Required = Required.AllowNull)]
         public string Apple { get; set; }
 
-        [JsonProperty(PropertyName = "google", Required = Required.Always)]
+        [JsonProperty(PropertyName = "google", Required = Required.AllowNull)]
         public string Google { get; set; }
 
-        [JsonProperty(PropertyName = "oculus", Required = Required.Always)]
+        [JsonProperty(PropertyName = "oculus", Required = Required.AllowNull)]
         public string Oculus { get; set; }
     }
 }

@@ -79,9 +79,8 @@ namespace Evtelio.Services.Requests {
 			var form = new UnityEngine.WWWForm();
 			form.AddField(videoIdParameter, VideoId.ToString());
 			form.AddField(userIdentifierParamter, UserId);
-			// Sent with two decimals, so 0.456 goes out as "0.46"; the text follows the current
-			// culture's decimal separator.
-			form.AddField(valueParamter, Value.ToString("0.00"));
+			// Sent with two decimals and a point, so 0.456 goes out as "0.46" in every culture.
+			form.AddField(valueParamter, Value.ToString("0.00", System.Globalization.CultureInfo.InvariantCulture));
 			return form;
 		}
 
