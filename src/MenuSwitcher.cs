@@ -702,13 +702,16 @@ public class MenuSwitcher : MonoBehaviour
             // Both sides listen to the ReloadingFinished Event. If there was cached data it has already been "reloaded" (before we execute this code)
             // so we might not see the reloading screen because it got shown/closed too fast
 
-            DataReloader.ReloadingFinished += (object sender, EventArgs args) =>
+            EventHandler onReloaded = null;
+            onReloaded = (object sender, EventArgs args) =>
             {
                 // The menu UI and the reloading view are swapped back only when DataReloader
-                // raises ReloadingFinished.
+                // raises ReloadingFinished, once for this reload.
+                DataReloader.ReloadingFinished -= onReloaded;
                 UIParent.gameObject.SetActive(true);
                 DataReloader.gameObject.SetActive(false);
             };
+            DataReloader.ReloadingFinished += onReloaded;
 
             // Show Reloading Dialog
             UIParent.gameObject.SetActive(false);
@@ -988,6 +991,7 @@ public class MenuSwitcher : MonoBehaviour
         else
         {
             Screens[(int)screen].SetActive(true);
+            inTransition = false;
         }
     }
 

@@ -17,6 +17,12 @@ public class OnVRFokusChanged : MonoBehaviour
         OVRManager.VrFocusLost += VrFocusLost;
     }
 
+    private void OnDestroy()
+    {
+        OVRManager.VrFocusAcquired -= VrFocusAquired;
+        OVRManager.VrFocusLost -= VrFocusLost;
+    }
+
     public void VrFocusAquired()
     {
         Debug.Log("VrFocusAquired");

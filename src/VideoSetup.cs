@@ -642,6 +642,7 @@ public class VideoSetup : MonoBehaviour {
     {
         RemoteLog.Log("Debug", "Video Ended " + (dontSwitchUi ? "and do NOT switch ui" : "and switch ui"));
 
+        StopCoroutine("waitForBuffering");
         CancelInvoke("CheckIfWeGotAFrame");
         CancelInvoke("CheckIfVideoIsLoaded");
         currentMediaPlayer.Stop();

@@ -86,11 +86,11 @@ public class lanroLia_CameraManager : MonoBehaviour {
 
     void Awake()
     {
-        // A second instance destroys only this component, then still overwrites instance below, so
-        // the newest manager wins.
+        // A second instance destroys only this component and leaves the first one as the instance.
         if (instance != null)
         {
             Destroy(this);
+            return;
         }
         instance = this;
 

@@ -99,9 +99,9 @@ public class lanroLia_FadeControl : MonoBehaviour {
     }
 	
 	/// <summary>
-	/// The alpha steps by deltaTime*3 per frame, so a full 0 to 1 fade takes about 1/3 s. An
-	/// element is written only while index is at or below its stored alpha. For example, an element
-	/// with stored alpha 0.5 stays at 0 on fade-in until index reaches it.
+	/// The alpha steps by deltaTime*3 per frame, so a full 0 to 1 fade takes about 1/3 s. On a
+	/// fade-out an element is written only once index is at or below its stored alpha; a fade-in
+	/// raises each element up to its stored alpha and stops it there.
 	/// </summary>
 	IEnumerator Fade(bool thisIsAFadeIn){
         float time = 3;        
@@ -115,27 +115,27 @@ public class lanroLia_FadeControl : MonoBehaviour {
 
             foreach (KeyValuePair<Object, float> currentDicEntry in allMaterialsAndFadeValues)
             {
-                if (index <= currentDicEntry.Value) {
+                if (index <= currentDicEntry.Value || thisIsAFadeIn) {
                     // Exact type checks are used, so subclasses of Image or Text are never faded.
                     if (currentDicEntry.Key.GetType() == typeof(UnityEngine.UI.Image))
                     {
                         Graphic currentGraphic = (Graphic)currentDicEntry.Key;
                         Color newColor = currentGraphic.color;
-                        newColor.a = index;
+                        newColor.a = Mathf.Min(index, currentDicEntry.Value);
                         currentGraphic.color = newColor;
                     }
                     if (currentDicEntry.Key.GetType() == typeof(UnityEngine.UI.Text))
                     {
                         Text currentGraphic = (Text)currentDicEntry.Key;
                         Color newColor = currentGraphic.color;
-                        newColor.a = index;
+                        newColor.a = Mathf.Min(index, currentDicEntry.Value);
                         currentGraphic.color = newColor;
                     }
                     if (currentDicEntry.Key.GetType() == typeof(UnityEngine.Material))
                     {
                         Material currentGraphic = (Material)currentDicEntry.Key;
                         Color newColor = currentGraphic.color;
-                        newColor.a = index;
+                        newColor.a = Mathf.Min(index, currentDicEntry.Value);
                         currentGraphic.color = newColor;
                     }
                 }

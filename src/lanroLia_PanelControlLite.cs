@@ -49,7 +49,7 @@ public class lanroLia_PanelControlLite : MonoBehaviour
 		collectAllMaterialsAndFadeValues ();
 		fadeOutInstant ();
 
-		allColliders = GetComponentsInChildren<Collider> ();
+		allColliders = GetComponentsInChildren<Collider> (true);
 		cameraForwardCardboad = FindObjectOfType<lanroLia_CameraForwardCardboard> ();
 	}
 
@@ -63,9 +63,8 @@ public class lanroLia_PanelControlLite : MonoBehaviour
 	void collectAllMaterialsAndFadeValues(){
 		Graphic graphicObject = this.GetComponent<Graphic> ();
 		if (graphicObject != null) {
-			// Unlike lanroLia_FadeControl, there is no ContainsKey check here. The root's own
-			// Graphic or Renderer is also returned by GetComponentsInChildren, so Add throws on
-			// the duplicate key.
+			// The root's own Graphic or Renderer is also returned by GetComponentsInChildren; the
+			// loops below store it again under the same key.
 			allMaterialsAndFadeValues.Add (graphicObject, graphicObject.color.a);
 		}
 		
@@ -73,7 +72,7 @@ public class lanroLia_PanelControlLite : MonoBehaviour
 		foreach (Transform current in tra) {
 			graphicObject = current.GetComponent<Graphic>();
 			if (graphicObject != null){
-				allMaterialsAndFadeValues.Add (graphicObject, graphicObject.color.a);
+				allMaterialsAndFadeValues[graphicObject] = graphicObject.color.a;
 			}
 		}
 
@@ -89,7 +88,7 @@ public class lanroLia_PanelControlLite : MonoBehaviour
             rendererObject = current.GetComponent<Renderer>();
             if (rendererObject != null)
             {
-                allMaterialsAndFadeValues.Add(rendererObject.material, rendererObject.material.color.a);
+                allMaterialsAndFadeValues[rendererObject.material] = rendererObject.material.color.a;
             }
         }
     }
@@ -115,30 +114,30 @@ public class lanroLia_PanelControlLite : MonoBehaviour
 			}
 		}
 
-		// With a step of deltaTime*3, a full fade lasts about 1/3 s. Each element stops changing
-		// once index passes its stored alpha.
+		// With a step of deltaTime*3, a full fade lasts about 1/3 s. On a fade-out an element
+		// changes once index is below its stored alpha; a fade-in stops each at its stored alpha.
 		while ((thisIsAFadeIn && index <= 1f)  || (!thisIsAFadeIn && index >= 0f))
 		{
 			index += Time.deltaTime * time * ((thisIsAFadeIn) ? 1 : -1);		
 
 			foreach (KeyValuePair<Object, float> currentDicEntry in allMaterialsAndFadeValues){
-				if (index <= currentDicEntry.Value){
+				if (index <= currentDicEntry.Value || thisIsAFadeIn){
 					if (currentDicEntry.Key.GetType() == typeof(UnityEngine.UI.Image)){
 						Graphic currentGraphic = (Graphic)currentDicEntry.Key;
 						Color newColor = currentGraphic.color;
-						newColor.a = index;
+						newColor.a = Mathf.Min(index, currentDicEntry.Value);
 						currentGraphic.color = newColor;
 					}
 					if (currentDicEntry.Key.GetType() == typeof(UnityEngine.UI.Text)){
 						Text currentGraphic = (Text)currentDicEntry.Key;
 						Color newColor = currentGraphic.color;
-						newColor.a = index;
+						newColor.a = Mathf.Min(index, currentDicEntry.Value);
 						currentGraphic.color = newColor;
 					}
 					if (currentDicEntry.Key.GetType() == typeof(UnityEngine.Material)){
 						Material currentGraphic = (Material)currentDicEntry.Key;
 						Color newColor = currentGraphic.color;
-						newColor.a = index;
+						newColor.a = Mathf.Min(index, currentDicEntry.Value);
 						currentGraphic.color = newColor;
 					}		
 				}

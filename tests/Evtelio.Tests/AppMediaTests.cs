@@ -184,8 +184,13 @@ namespace Evtelio.Tests
 			var got = new List<string>();
 			focus.OnVrFokusLost.AddListener(() => got.Add("lost"));
 			focus.OnVrFokusAquired.AddListener(() => got.Add("acquired"));
-			App.Do("focus lost", "focus acquired");
+			int logged = 0;
+			Action<string> count = line => { if (line.Contains("VrFocusLost")) logged++; };
+			Debug.Logged += count;
+			try { App.Do("focus lost", "focus acquired"); }
+			finally { Debug.Logged -= count; }
 			Assert.Equal(new[] { "lost", "acquired" }, got);
+			Assert.Equal(1, logged); // the scenes restarted before have let go of the focus events
 		}
 
 		[Fact]

@@ -57,15 +57,16 @@ namespace Evtelio.UI
         public void Show(bool animated, Action<bool> responseAction)
         {
             is_open = true;
-            // Without animation, is_animating stays false, so buttons react at once.
-            is_animating = animated;
+            // Without animation or animator, is_animating stays false, so buttons react at once.
+            is_animating = animated && groupAnimator;
             callback = responseAction;
 
             if (Headline != null)
                 Headline.text = ((lanroLia_CameraManager.CurrentDeviceUSED == lanroLia_CameraManager.SupportedCameraTypes.MonoScreenCamera) ? LocalizationSupport.GetString("enalbeCardboardMode") : LocalizationSupport.GetString("disableCardboardMode"));
 
             // The note about the missing gyroscope is shown only on devices without one.
-            Description.gameObject.SetActive(!SystemInfo.supportsGyroscope);
+            if (Description != null)
+                Description.gameObject.SetActive(!SystemInfo.supportsGyroscope);
 
             //start animation
             if (animated && groupAnimator)

@@ -23,15 +23,18 @@ namespace Evtelio.UI {
             if(categoryTitle == null) {
                 throw new NullReferenceException("Category Tile Txt property is empty. Please drag the user title text to the " + this.GetType() + " prefab.");
             }
+
+            videoObjClick = GetComponent<lanroLia_VideoObjectClick>();
         }
 
         protected override void OnDataChanged() {
             CategoryVO categoryData = TryGetDataAs<CategoryVO>();
             if(categoryData == null) return;
 
-            // The image arrives later; the title is set at once.
+            // The image arrives later, and is kept only if the data has not changed since; the title is set at once.
             global::Services.ImageLoader.GetImage(categoryData.ImageUrl, (global::Services.ImageLoaderResult result) => {
-                contentImg.sprite = result.AsSprite();
+                if (Data == categoryData)
+                    contentImg.sprite = result.AsSprite();
             });
 
             categoryTitle.text = categoryData.Title;

@@ -49,8 +49,14 @@ namespace Evtelio.UI
 
             HeadlineText.text = LocalizationSupport.GetString("wifiStateHead");
 
-            // Subscribed in Start and never removed in the shown code.
+            // Subscribed in Start and removed in OnDestroy.
             EvtelioGame.Instance.ServiceProxy.OnRequestItterationsExhausted += OnLoadingErrorOccured;
+        }
+
+        void OnDestroy()
+        {
+            if (initialized && EvtelioGame.Instance != null)
+                EvtelioGame.Instance.ServiceProxy.OnRequestItterationsExhausted -= OnLoadingErrorOccured;
         }
 
         public override void ShowInternal()

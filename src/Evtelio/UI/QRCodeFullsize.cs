@@ -135,8 +135,10 @@ namespace Evtelio.UI
             else
             {
                // An immediate hide skips OnOutAnimationFinished, so the response action is neither
-               // invoked nor cleared.
+               // invoked nor cleared; the override animations end with this cycle.
                is_open = false;
+               overwriteInAnimation = null;
+               overwriteOutAnimation = null;
                gameObject.SetActive(false);
             }
         }

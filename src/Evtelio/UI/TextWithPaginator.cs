@@ -20,9 +20,8 @@ namespace Evtelio.UI
         {
             get
             {
-                // Integer division. 25 lines at 10 per page gives 2, even though a third, partial
-                // page (lines 20 to 24) can be reached.
-                return allLines != null ? allLines.Length / AllowedLinesPerPage : 0;
+                // Rounded up: 25 lines at 10 per page gives 3, the third a partial page (lines 20 to 24).
+                return allLines != null ? (allLines.Length + AllowedLinesPerPage - 1) / AllowedLinesPerPage : 0;
             }
         }
 
@@ -36,8 +35,8 @@ namespace Evtelio.UI
                 originalText = value;
                 text = originalText;
                 CurrentPageIndex = 0;
-                // Text that fits on one page leaves allLines unchanged here, so
-                // UpdateTextByPaginationIndex can only show the whole text when it is null.
+                // Text that fits on one page clears allLines, so UpdateTextByPaginationIndex shows
+                // the whole text.
                 if (originalText == string.Empty)
                 {
                     allLines = null;
@@ -52,6 +51,10 @@ namespace Evtelio.UI
                     if (generator.lineCount > AllowedLinesPerPage)
                     {
                         allLines = generator.GetLinesArray();
+                    }
+                    else
+                    {
+                        allLines = null;
                     }
                 }
                 UpdateTextByPaginationIndex();
@@ -80,9 +83,8 @@ namespace Evtelio.UI
         public void NextPage()
         {
             UiSFX.Instance.Click();
-            int maxPageCount = allLines != null ? allLines.Length / AllowedLinesPerPage : 0;
-            // Can reach allLines.Length / AllowedLinesPerPage. With 20 lines that is index 2, an
-            // empty page, and the loop below then adds no lines.
+            int maxPageCount = allLines != null ? (allLines.Length - 1) / AllowedLinesPerPage : 0;
+            // Stops at the last page holding lines. With 20 lines at 10 per page that is index 1.
             CurrentPageIndex = Math.Min(CurrentPageIndex + 1, maxPageCount);
             UpdateTextByPaginationIndex();
         }

@@ -162,5 +162,6 @@ namespace UnityEngine
 		public static float Clamp01(float v) => Clamp(v, 0f, 1f);
 		public static float Lerp(float a, float b, float t) => a + (b - a) * Clamp01(t);
 		public static float Abs(float v) => Math.Abs(v);
+		public static float Min(float a, float b) => Math.Min(a, b);
 	}
 }
