@@ -41,7 +41,7 @@ namespace UnityEngine
 				Time.unscaledTime = (float)unscaledD; Time.time = (float)timeD;
 				Time.frameCount++;
 				Input.BeginFrame();
-				if (Volatile.Read(ref externalWork) > 0) Thread.Sleep(3);
+				for (int i = 0; i < 10 && Volatile.Read(ref externalWork) > 0; i++) Thread.Sleep(2);
 				RunStarts();
 				CallAll("Update");
 				foreach (var co in coroutines.ToArray()) co.Resume(false);
