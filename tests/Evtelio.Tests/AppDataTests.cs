@@ -41,7 +41,7 @@ namespace Evtelio.Tests
 		static Dictionary<string, DateTime> Written(string data) =>
 			Blocks.ToDictionary(b => b, b => File.GetLastWriteTimeUtc(Path.Combine(data, "TempData", b)));
 
-		// J2: nothing newer on the server only refreshes ratings; a changed app version reloads every block.
+		// Nothing newer on the server only refreshes ratings; a changed app version reloads every block.
 		[Fact]
 		public void LaterStarts_RefreshRatingsWhenUpToDate_AndReloadAfterAnAppUpdate()
 		{
@@ -77,7 +77,7 @@ namespace Evtelio.Tests
 			Assert.Equal("1.0.0", PlayerPrefs.GetString("lastAppVersion"));
 		}
 
-		// J3: a push of another type asks nothing; a "new_content" push asks, and Yes reloads every block behind the reloading screen.
+		// A push of another type asks nothing; a "new_content" push asks, and Yes reloads every block behind the reloading screen.
 		[Fact]
 		public void NewContentPush_AsksAndYesReloadsBehindTheReloadingScreen()
 		{
@@ -102,7 +102,7 @@ namespace Evtelio.Tests
 			Assert.DoesNotContain("New rides", App.Shows);
 		}
 
-		// J1: started offline, the preloading screen shows the offline message instead of the tips.
+		// Started offline, the preloading screen shows the offline message instead of the tips.
 		[Fact]
 		public void OfflineStart_ShowsTheOfflineMessage()
 		{
@@ -113,7 +113,7 @@ namespace Evtelio.Tests
 			Assert.False(Proxy.IsLoadingReady);
 		}
 
-		// J1, J19: the backend goes down after the content came: five image retries, then the error text and the analytics hit.
+		// The backend goes down after the content came: five image retries, then the error text and the analytics hit.
 		[Fact]
 		public void BackendDownWhilePreloading_ShowsTheErrorAfterTheLastRetry()
 		{
@@ -138,7 +138,7 @@ namespace Evtelio.Tests
 			Assert.False(Proxy.IsLoadingReady);
 		}
 
-		// J1, J2: with the backend down at start, the saved data is used and purchasing starts; without it an error is raised.
+		// With the backend down at start, the saved data is used and purchasing starts; without it an error is raised.
 		[Fact]
 		public void BackendDownAtStart_UsesTheSavedData_ElseRaisesAnError()
 		{
@@ -160,7 +160,7 @@ namespace Evtelio.Tests
 			finally { App.BackendDown(false); }
 		}
 
-		// J7: the animated intro's skip ends it before its timer.
+		// The animated intro's skip ends it before its timer.
 		[Fact]
 		public void AnimatedIntroSkip_EndsItBeforeTheTimer()
 		{
@@ -174,7 +174,7 @@ namespace Evtelio.Tests
 			Assert.True(App.Until(() => App.Shows.Contains("button No"), 1f));
 		}
 
-		// J14: with German chosen, the content requests use the "de" segment and the German titles come.
+		// With German chosen, the content requests use the "de" segment and the German titles come.
 		[Fact]
 		public void GermanChoice_LoadsGermanContent()
 		{

@@ -35,7 +35,7 @@ namespace Evtelio.Tests
 		}
 
 		[Fact]
-		public void J12_StreamedVideo_FirstFrameOpensPlayer_EndReturnsToDetailAndCountsForReview()
+		public void StreamedVideo_FirstFrameOpensPlayer_EndReturnsToDetailAndCountsForReview()
 		{
 			ToDetail();
 			int reviews = Reviews;
@@ -52,7 +52,7 @@ namespace Evtelio.Tests
 		}
 
 		[Fact]
-		public void J12_TrailerAndTicketTrailer_Play_AndACancelledTrailerNeverCountsForReview()
+		public void TrailerAndTicketTrailer_Play_AndACancelledTrailerNeverCountsForReview()
 		{
 			ToDetail();
 			int reviews = Reviews;
@@ -74,7 +74,7 @@ namespace Evtelio.Tests
 		}
 
 		[Fact]
-		public void J12_DownloadedFile_PlaysFromDiskPreferringHighQuality()
+		public void DownloadedFile_PlaysFromDiskPreferringHighQuality()
 		{
 			ToDetail();
 			var tools = DownloadTools.Instance;
@@ -94,7 +94,7 @@ namespace Evtelio.Tests
 		}
 
 		[Fact]
-		public void J12_EscapeDuringPlayback_CancelsWithStopHit_OnlyPast80PercentCountsForReview()
+		public void EscapeDuringPlayback_CancelsWithStopHit_OnlyPast80PercentCountsForReview()
 		{
 			ToDetail();
 			int reviews = Reviews;
@@ -118,7 +118,7 @@ namespace Evtelio.Tests
 		}
 
 		[Fact]
-		public void J12_EscapeWhileTheVideoLoads_AbortsIt_TheNextPlayPlaysAndReturns()
+		public void EscapeWhileTheVideoLoads_AbortsIt_TheNextPlayPlaysAndReturns()
 		{
 			ToDetail();
 			App.Do("tap Play", "key Escape", "wait 4");
@@ -130,7 +130,7 @@ namespace Evtelio.Tests
 		}
 
 		[Fact]
-		public void J12_UnopenableUrl_EndsInErrorHandlerAndDetailErrorPopup()
+		public void UnopenableUrl_EndsInErrorHandlerAndDetailErrorPopup()
 		{
 			ToDetail();
 			var errors = new List<string>();
@@ -145,7 +145,7 @@ namespace Evtelio.Tests
 		}
 
 		[Fact]
-		public void J12_OwnRating_IsAddedToTheVideosAverage()
+		public void OwnRating_IsAddedToTheVideosAverage()
 		{
 			App.ToMainMenu();
 			global::Services.VO.ProductVO video = EvtelioGame.Instance.ServiceProxy.AllAvailableProducts.First(p => p.Rating != null && p.Rating.Count > 0);
@@ -161,7 +161,7 @@ namespace Evtelio.Tests
 		}
 
 		[Fact]
-		public void J10_CardboardDialogYes_SwitchesToCardboard_AndVrFocusReachesItsEvents()
+		public void CardboardDialogYes_SwitchesToCardboard_AndVrFocusReachesItsEvents()
 		{
 			App.ToMainMenu();
 			var changes = new List<bool>();
@@ -194,7 +194,7 @@ namespace Evtelio.Tests
 		}
 
 		[Fact]
-		public void J11_Gaze_TapsAfterFill_SpaceTapsAtOnce_LeavingTheControlsFadesThePanel()
+		public void Gaze_TapsAfterFill_SpaceTapsAtOnce_LeavingTheControlsFadesThePanel()
 		{
 			ToCardboard();
 			App.Do("look Videos", "wait 1.3");
@@ -215,7 +215,7 @@ namespace Evtelio.Tests
 		}
 
 		[Fact]
-		public void J10_OculusAndDaydreamScenes_StartWithoutTheHeadsetQuestion_AndOculusBuysByItsOwnStoreId()
+		public void OculusAndDaydreamScenes_StartWithoutTheHeadsetQuestion_AndOculusBuysByItsOwnStoreId()
 		{
 			try
 			{
@@ -241,7 +241,7 @@ namespace Evtelio.Tests
 		}
 
 		[Fact]
-		public void J11_CardboardVideo_GazeOnStopCancelsIt_AndGazeTapsInTheMenusAfterwards()
+		public void CardboardVideo_GazeOnStopCancelsIt_AndGazeTapsInTheMenusAfterwards()
 		{
 			ToCardboard();
 			App.Do("tap Videos", "wait 1", "tap VideoItem1", "wait 1", "tap Play");
@@ -256,7 +256,7 @@ namespace Evtelio.Tests
 		}
 
 		[Fact]
-		public void J11_GazeOnAVideoCategoryOrCoasterItem_OpensItsNextScreen()
+		public void GazeOnAVideoCategoryOrCoasterItem_OpensItsNextScreen()
 		{
 			ToCardboard();
 			App.Do("tap Videos", "wait 1", "look VideoItem1");
@@ -272,7 +272,7 @@ namespace Evtelio.Tests
 		}
 
 		[Fact]
-		public void J15_PermissionRequester_ReportsWhatTheDeviceAnswers()
+		public void PermissionRequester_ReportsWhatTheDeviceAnswers()
 		{
 			App.ToMainMenu();
 			string yes = "evtelio.permission.YES_" + Guid.NewGuid().ToString("N"), no = "evtelio.permission.NO_" + Guid.NewGuid().ToString("N");
@@ -302,7 +302,7 @@ namespace Evtelio.Tests
 		}
 
 		[Fact]
-		public void J16_Share_SendsTheAndroidShareIntentWithTheLocalisedText()
+		public void Share_SendsTheAndroidShareIntentWithTheLocalisedText()
 		{
 			App.ToMainMenu();
 			AndroidJavaObject.Calls.Clear();

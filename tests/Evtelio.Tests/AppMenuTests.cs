@@ -37,7 +37,7 @@ namespace Evtelio.Tests
 		}
 
 		[Fact]
-		public void J8_VideoAndTicketTapped_OpenTheirDetailScreens_EscapeWalksBackToMainMenue()
+		public void VideoAndTicketTapped_OpenTheirDetailScreens_EscapeWalksBackToMainMenue()
 		{
 			App.ToMainMenu();
 			App.Do("tap Videos", "wait 1");
@@ -69,7 +69,7 @@ namespace Evtelio.Tests
 		}
 
 		[Fact]
-		public void J8_EachCategoryListsExactlyItsRides_AlsoAfterTheEvents()
+		public void EachCategoryListsExactlyItsRides_AlsoAfterTheEvents()
 		{
 			App.ToMainMenu();
 			App.Do("tap Events", "wait 1");
@@ -87,7 +87,7 @@ namespace Evtelio.Tests
 		}
 
 		[Fact]
-		public void J8_EscapeOnTheMainMenuWithNothingToGoBackTo_KeepsItShown()
+		public void EscapeOnTheMainMenuWithNothingToGoBackTo_KeepsItShown()
 		{
 			App.ToMainMenu();
 			Escape(1);
@@ -96,7 +96,7 @@ namespace Evtelio.Tests
 		}
 
 		[Fact]
-		public void J14_GermanOnTheFirstStart_RestartsTheSceneInGerman_OnTheMainMenu()
+		public void GermanOnTheFirstStart_RestartsTheSceneInGerman_OnTheMainMenu()
 		{
 			App.Start();
 			Assert.True(App.Until(() => EvtelioGame.Instance.ServiceProxy.IsLoadingReady && App.Shows.Contains("button No")));
@@ -108,7 +108,7 @@ namespace Evtelio.Tests
 		}
 
 		[Fact]
-		public void J9_PopupClosedWithBack_AnswersNoButton_EvenAfterAnEarlierOne()
+		public void PopupClosedWithBack_AnswersNoButton_EvenAfterAnEarlierOne()
 		{
 			App.ToMainMenu();
 			App.Do("tap Settings", "wait 1", "tap Restore", "wait 1", "tap OK", "wait 1", "push new_content");
@@ -123,7 +123,7 @@ namespace Evtelio.Tests
 		}
 
 		[Fact]
-		public void J8_Settings_RestoreShowsResultPopup_ImpressumOpens_MuteSilencesClicks()
+		public void Settings_RestoreShowsResultPopup_ImpressumOpens_MuteSilencesClicks()
 		{
 			App.ToMainMenu();
 			App.Do("tap Settings", "wait 1", "tap Restore", "wait 1");
@@ -146,7 +146,7 @@ namespace Evtelio.Tests
 		}
 
 		[Fact]
-		public void J13_BuyAnswersUnpaid_APaidPurchaseCompletes_IsSaved_AndUnlocksTheArchivedVideo()
+		public void BuyAnswersUnpaid_APaidPurchaseCompletes_IsSaved_AndUnlocksTheArchivedVideo()
 		{
 			string data = App.ToMainMenu();
 			var purchases = Purchases();
@@ -173,7 +173,7 @@ namespace Evtelio.Tests
 		}
 
 		[Fact]
-		public void J13_BonusContentIsSaved_AndReadBackAtTheNextStart()
+		public void BonusContentIsSaved_AndReadBackAtTheNextStart()
 		{
 			string data = App.ToMainMenu();
 			EvtelioGame.Instance.Purchaser.addBonusContent("com.evtelio.video5");
@@ -185,7 +185,7 @@ namespace Evtelio.Tests
 		}
 
 		[Fact]
-		public void J13_FetchAdditionalProducts_AddsThemToTheProductList()
+		public void FetchAdditionalProducts_AddsThemToTheProductList()
 		{
 			App.ToMainMenu();
 			var purchaser = EvtelioGame.Instance.Purchaser;
@@ -200,7 +200,7 @@ namespace Evtelio.Tests
 		}
 
 		[Fact]
-		public void J13_BeforeInitialisation_EachCallReportsItsFailure()
+		public void BeforeInitialisation_EachCallReportsItsFailure()
 		{
 			App.Start(online: false);
 			App.Do("wait 1");
@@ -228,7 +228,7 @@ namespace Evtelio.Tests
 		}
 
 		[Fact]
-		public void J18_CategorySlotsShowTheirCategoryTitleAndImage()
+		public void CategorySlotsShowTheirCategoryTitleAndImage()
 		{
 			App.ToMainMenu();
 			App.Do("tap Categories", "wait 1");
@@ -237,7 +237,7 @@ namespace Evtelio.Tests
 		}
 
 		[Fact]
-		public void J18_SpriteAnimation_RestartsOnEnable_CyclesAndWraps_StopsWhenDisabled()
+		public void SpriteAnimation_RestartsOnEnable_CyclesAndWraps_StopsWhenDisabled()
 		{
 			Engine.Reset();
 			var sprites = Enumerable.Range(0, 3).Select(i => Sprite.Create(new Texture2D(2, 2), new Rect(0, 0, 2, 2), Vector2.zero)).ToArray();

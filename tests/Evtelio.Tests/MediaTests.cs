@@ -9,7 +9,7 @@ namespace Evtelio.Tests
 {
     public class MediaTests
     {
-        // J7, J10: at a later start, Yes to the headset question starts Cardboard; the VR dialog's Yes then brings back
+        // At a later start, Yes to the headset question starts Cardboard; the VR dialog's Yes then brings back
         // the flat screen: its camera, the standalone input, the overlay menu and free rotation.
         [Fact]
         public void HeadsetAnswerStartsCardboard_VrDialogSwitchesBackToTheFlatScreen()

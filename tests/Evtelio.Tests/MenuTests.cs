@@ -13,7 +13,7 @@ namespace Evtelio.Tests
     {
         static MenuSwitcher Menu => MenuSwitcher.Instance;
 
-        // J8: four coaster videos (one unlocked from the archive) fill the three slots, the fourth is on the second page.
+        // Four coaster videos (one unlocked from the archive) fill the three slots, the fourth is on the second page.
         [Fact]
         public void Pager_ShowsVideosAPageAtATime()
         {
@@ -36,7 +36,7 @@ namespace Evtelio.Tests
             Assert.True(slots[2].activeSelf);
         }
 
-        // J9: the chosen button's callback runs, an auto-close dialog answers by itself, a second dialog is refused.
+        // The chosen button's callback runs, an auto-close dialog answers by itself, a second dialog is refused.
         [Fact]
         public void Popup_CallsBackChosenButton_AutoClosesAndRefusesASecond()
         {
@@ -58,7 +58,7 @@ namespace Evtelio.Tests
             Assert.Equal(new[] { "no", "auto" }, chosen);
         }
 
-        // J9: Escape closes the open popup or QR code dialog without answering it, and stays on the screen.
+        // Escape closes the open popup or QR code dialog without answering it, and stays on the screen.
         [Fact]
         public void Escape_ClosesTheOpenDialogFirst()
         {

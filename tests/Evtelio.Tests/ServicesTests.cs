@@ -44,7 +44,7 @@ namespace Evtelio.Tests
             return result;
         }
 
-        // J4: a request that fails validation answers at once and never builds a URL or a WWW.
+        // A request that fails validation answers at once and never builds a URL or a WWW.
         [Fact]
         public void InvalidRequestFailsValidationWithoutNetwork()
         {
@@ -63,7 +63,7 @@ namespace Evtelio.Tests
             Assert.Equal(3, request.QueryParameters["apikey"].Split('.').Length);
         }
 
-        // J4: against the backend, one video hydrates its VO, and a ticket with a null store id; an unknown id and a
+        // Against the backend, one video hydrates its VO, and a ticket with a null store id; an unknown id and a
         // wrong apikey end in the request's failure; a rating posted under a comma-decimal culture, by a user whose
         // id holds query characters, comes back with the video's count and average changed and as the user's own.
         [Fact]
@@ -100,7 +100,7 @@ namespace Evtelio.Tests
             Assert.Equal(0.4f, Run(new RatingsGetRequest(TargetEnvironment.Production) { UserId = user }).Model.Response.Ratings.Single(r => r.Id == 2).Own, 3);
         }
 
-        // J5: every request in Mockup answers from Resources/MockupData after the random delay.
+        // Every request in Mockup answers from Resources/MockupData after the random delay.
         [Fact]
         public void MockupRequestsAnswerFromResourcesAfterDelay()
         {
@@ -126,7 +126,7 @@ namespace Evtelio.Tests
             Assert.True(Run(new UpdateStatusGetRequest(TargetEnvironment.Mockup)).Model.IsValid());
         }
 
-        // J6: a local path is read as is; a file URL is loaded, cached, and then answered from the cache; a missing file is
+        // A local path is read as is; a file URL is loaded, cached, and then answered from the cache; a missing file is
         // reported invalid; each callback runs once.
         [Fact]
         public void ImageLoaderLoadsCachesAndFails()

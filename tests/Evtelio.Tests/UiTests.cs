@@ -7,7 +7,7 @@ namespace Evtelio.Tests
     public class UiTests
     {
         [Fact]
-        public void J17_ImpressumIsShownFourWrappedLinesPerPage()
+        public void ImpressumIsShownFourWrappedLinesPerPage()
         {
             App.ToMainMenu();
             App.Do("tap Settings", "wait 1", "tap Impressum", "wait 1");
