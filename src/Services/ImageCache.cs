@@ -84,8 +84,8 @@ namespace Services
             return Cache.ContainsKey(key);
         }
 
-        public bool ContainsUrl(string key) {
-            return Cache.ContainsKey(CreateUrlHash(key));
+        public bool ContainsUrl(string url) {
+            return Cache.ContainsKey(CreateUrlHash(url));
         }
 
         public void AddImage(string url, Texture2D texture) {
@@ -128,9 +128,9 @@ namespace Services
             Filesystem.LoadImage(cachedFile.Path, callback);
         }
 
-        private CachedObject GetCachedImage(string url) {
+        private CachedObject GetCachedImage(string hash) {
             CachedObject cachedObject;
-            Cache.TryGetValue(url, out cachedObject);
+            Cache.TryGetValue(hash, out cachedObject);
             return cachedObject;
         }
 
@@ -229,15 +229,15 @@ namespace Services
             bool changed = false;
             // Values are copied out first, because removing from _cache while enumerating it would
             // throw.
-            var fileInfos = new CachedObject[_cache.Values.Count];
-            _cache.Values.CopyTo(fileInfos,0);
+            var entries = new CachedObject[_cache.Values.Count];
+            _cache.Values.CopyTo(entries,0);
 
-            foreach (var item in fileInfos) {
+            foreach (var item in entries) {
                 // check if key exists as file
 
-                var fileUrl = item.Path;
-                if (File.Exists(fileUrl) == false) {
-                    Debug.Log("file does not exist on disk remove from cache: " + fileUrl);
+                var filePath = item.Path;
+                if (File.Exists(filePath) == false) {
+                    Debug.Log("file does not exist on disk remove from cache: " + filePath);
                     if (_cache.ContainsKey(item.Key)) {
                         _cache.Remove(item.Key);
                     } else {
@@ -257,8 +257,8 @@ namespace Services
             // check if file exists in dictionary
             foreach (string file in Directory.GetFiles(this.absoluteImageCacheDirectoryPath)) {
                 // Only the part after the last separator is compared with CachedObject.Filename.
-                var path = file.Split(Filesystem.DirectorySeparator);
-                var filename = path[(path.Length - 1)];
+                var segments = file.Split(Filesystem.DirectorySeparator);
+                var filename = segments[(segments.Length - 1)];
                 if (!nameFileDicionary.ContainsKey(filename)) {
                     Debug.Log("Not in CacheDictionary -- Remove file for hash: " + filename);
                     var deleted = Filesystem.DeleteFile(file);
@@ -276,9 +276,9 @@ namespace Services
 
             var dict = new Dictionary<string, CachedObject>();
 
-            foreach (var hashValue in Cache) {
+            foreach (var entry in Cache) {
                 // Throws if two entries share a Filename.
-                dict.Add(hashValue.Value.Filename, hashValue.Value );
+                dict.Add(entry.Value.Filename, entry.Value );
             }
 
             return dict;

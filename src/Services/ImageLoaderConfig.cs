@@ -46,8 +46,7 @@ namespace Services {
 		}
 		public ImageLoaderConfig Clone () {
 			// Shallow copy, so the clone shares the same OnCompletedHandler delegate.
-			var clone = (ImageLoaderConfig)this.MemberwiseClone();
-			return clone;
+			return (ImageLoaderConfig)this.MemberwiseClone();
 		}
 	}
 }

@@ -77,18 +77,18 @@ namespace Services {
                         else 
 				        {
 					        // download in a coroutine
-					        Coroutiner.StartCoroutine(LoadTextureFromUrl(Url, (response) => {
+					        Coroutiner.StartCoroutine(LoadTextureFromUrl(Url, (texture) => {
 					
 						        // Null means the download failed. The result stays invalid but the
 						        // state still becomes Completed, so the caller is told.
-						        if(response != null) {
+						        if(texture != null) {
 							        // only add the image if it is not already inside the cache
 							        if(!ImageCache.Instance.Contains(Hash))
-								        ImageCache.Instance.AddImage(Url, response);
+								        ImageCache.Instance.AddImage(Url, texture);
 							        else
 								        Debug.Log ("The image is already inside the cache - thats curious...");
 
-							        Result = new ImageLoaderResult(response, Url, false);
+							        Result = new ImageLoaderResult(texture, Url, false);
 						        }
 						        else
 							        Result = ImageLoaderResult.Invalid();

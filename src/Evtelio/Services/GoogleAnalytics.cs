@@ -134,7 +134,7 @@ namespace Evtelio.Services {
 					              .SetEventCategory(TicketCategory)
 					              .SetEventAction(StopAction)
 					              .SetEventLabel(storeId + " - " + ticketId)
-					              .SetEventValue(Convert.ToInt64(errorCode)));
+					              .SetEventValue(errorCode));
 			}
 
 			public static void BuyVideoSucceeded (string storeId, string videoId) {
@@ -153,7 +153,7 @@ namespace Evtelio.Services {
 					              .SetEventCategory(VideoCategory)
 					              .SetEventAction(StopAction)
 					              .SetEventLabel(storeId + " - " + videoId)
-					              .SetEventValue(Convert.ToInt64(errorCode)));
+					              .SetEventValue(errorCode));
 			}
 
 			public static void DeleteBoughtVoucher (string voucherId) {

@@ -216,7 +216,7 @@ namespace Evtelio.Services
         /// </summary>
         protected void FixedUpdate()
         {
-            if (curRequestItterations >= 5 || IsLoadingReady)
+            if (curRequestItterations >= Const.Requests.MaxAssetLogingIterations || IsLoadingReady)
                 return;
 
             // The error flag is set by CheckImgLoading when any single image fails. The queue is
@@ -224,7 +224,7 @@ namespace Evtelio.Services
             // URL, so the whole set is requested again rather than only the failed one.
             if (imgRequestErrorOccured)
             {
-                StartCoroutine(Timer.Start(5f, () =>
+                StartCoroutine(Timer.Start(Const.Requests.AssetCacheWaitTime, () =>
                 {
                     requestAssetImg();
                     processQueue();
@@ -236,7 +236,7 @@ namespace Evtelio.Services
                 RemoteLog.Log("LoadAssets", "Asset cache has get an error. Retry asset image caching. Itteration: " + curRequestItterations);
                 // The event fires only on the pass where the counter reaches exactly 5. After that
                 // the top check stops all further retries.
-                if (curRequestItterations == 5 && OnRequestItterationsExhausted != null)
+                if (curRequestItterations == Const.Requests.MaxAssetLogingIterations && OnRequestItterationsExhausted != null)
                 {
                     RemoteLog.Log("LoadAssets", "All request itteretions (" + curRequestItterations + ") exhausted. Aboard requests!");
                     OnRequestItterationsExhausted(this, new EventArgs());
@@ -589,10 +589,9 @@ namespace Evtelio.Services
 			request.OnRequestFinishedHandler += delegate (HydrateResponse<GenericHydrateModel<UpdateStatusVO>> response) {
 				if (response != null && response.Model != null)
 				{
-					var res = response.Model.Response;
 					if (responseCallback != null)
 					{
-						responseCallback (res);
+						responseCallback (response.Model.Response);
 					}
 				}
 				else
@@ -631,8 +630,7 @@ namespace Evtelio.Services
             {
                 if (response != null && response.Model != null)
                 {
-                    var res = response.Model;
-                    AvailableCategories = res.Response;
+                    AvailableCategories = response.Model.Response;
                     var local = LocalCategoriesVO.FromCategories(AvailableCategories);
                     SaveDataToUserStorage<LocalCategoriesVO>(local, LocalDataPath, "categories.ar");
 					// Saved times use UTC because they are compared directly with the server's
@@ -669,8 +667,7 @@ namespace Evtelio.Services
 			{
 				if (response != null && response.Model != null)
 				{
-					var res = response.Model;
-					AvailableParks = res.Response.Parks;
+					AvailableParks = response.Model.Response.Parks;
 					var local = LocalParksVO.FromParks(AvailableParks);
 					SaveDataToUserStorage<LocalParksVO>(local, LocalDataPath, "parks.ar");
 					ParksSavedTime = System.DateTime.UtcNow;
@@ -703,8 +700,7 @@ namespace Evtelio.Services
             {
                 if (response != null && response.Model != null)
                 {
-					var res = response.Model;
-					AvailableCoasters = res.Response.Coasters;
+					AvailableCoasters = response.Model.Response.Coasters;
 					var local = LocalCoastersVO.FromCoasters(AvailableCoasters);
 					SaveDataToUserStorage<LocalCoastersVO>(local, LocalDataPath, "coasters.ar");
 					CoasterSavedTime = System.DateTime.UtcNow;
@@ -737,8 +733,7 @@ namespace Evtelio.Services
             {
                 if (response != null && response.Model != null)
                 {
-					var res = response.Model;
-					AvailableTickets = res.Response.Tickets;
+					AvailableTickets = response.Model.Response.Tickets;
 					var local = LocalTicketsVO.FromTickets(AvailableTickets);
 					SaveDataToUserStorage<LocalTicketsVO>(local, LocalDataPath, "tickets.ar");
 					TicketSavedTime = System.DateTime.UtcNow;
@@ -896,9 +891,9 @@ namespace Evtelio.Services
         /// <summary>
         /// The 0.2 second pause spaces out image downloads before the mutex is released.
         /// </summary>
-        IEnumerator waitForNextRequest(float t)
+        IEnumerator waitForNextRequest(float seconds)
         {
-            yield return new WaitForSeconds(t);
+            yield return new WaitForSeconds(seconds);
             mutex = false;
             processQueue();
         }

@@ -17,7 +17,7 @@ namespace Services.Requests
     public abstract class BaseRequest<TResponse> : IRequest
         where TResponse : BaseResponse
     {
-        public delegate void OnRequestFinishedEvent(TResponse request);
+        public delegate void OnRequestFinishedEvent(TResponse response);
         public event OnRequestFinishedEvent OnRequestFinishedHandler;
 
         private readonly Dictionary<string, string> headers = new Dictionary<string, string>();
@@ -25,7 +25,7 @@ namespace Services.Requests
 
         public static readonly string QueryDelimiter = "?";
         public static readonly string QueryKVDelimiter = "&";
-        public static readonly string KVDissotiator = "=";
+        public static readonly string KeyValueSeparator = "=";
 
         public Dictionary<string, string> Headers
         {
@@ -43,14 +43,12 @@ namespace Services.Requests
             {
                 // Uri resolution keeps the last Host segment only if Host ends with a slash, so a
                 // path in Host without one is replaced by PathUrl.
-                Uri url = new Uri(Host);
-                Uri targetUrl = new Uri(url, PathUrl);
+                Uri hostUri = new Uri(Host);
+                Uri targetUrl = new Uri(hostUri, PathUrl);
 
                 string queryString = GetQueryString(QueryParameters);
 
-                string targetUrlString = targetUrl.AbsoluteUri + queryString;
-
-                return targetUrlString;
+                return targetUrl.AbsoluteUri + queryString;
             }
         }
 
@@ -103,8 +101,7 @@ namespace Services.Requests
         // We need to override that method in the derived classes
         protected virtual TResponse CreateResponseObject()
         {
-            TResponse data = new BaseResponse(RequestId) as TResponse;
-            return data;
+            return new BaseResponse(RequestId) as TResponse;
         }
 
         #region Mockup
@@ -241,16 +238,16 @@ namespace Services.Requests
             if (queryStringParameters.Count == 0) { return string.Empty; }
 
             bool isSecondary = false;
-            string queryString = BaseRequest<TResponse>.QueryDelimiter;
+            string queryString = QueryDelimiter;
 
             foreach (KeyValuePair<string, string> keyValuePair in queryStringParameters)
             {
                 if (isSecondary)
                 {
-                    queryString += BaseRequest<TResponse>.QueryKVDelimiter;
+                    queryString += QueryKVDelimiter;
                 }
 
-                queryString += (keyValuePair.Key + BaseRequest<TResponse>.KVDissotiator);
+                queryString += (keyValuePair.Key + KeyValueSeparator);
                 queryString += Uri.EscapeDataString(keyValuePair.Value);
                 isSecondary = true;
             }

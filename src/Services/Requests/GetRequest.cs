@@ -21,8 +21,7 @@ namespace Services.Requests {
 		protected override WWW CreateWww()
 		{
 			//http://docs.unity3d.com/ScriptReference/WWW.html
-			var www = new WWW(Url);
-			return www;
+			return new WWW(Url);
 		}
 	}
 }

@@ -21,8 +21,7 @@ namespace Services.Requests {
 		{
 			//http://docs.unity3d.com/ScriptReference/WWW.html
 			var form = CreateForm();
-			var www = new WWW(Url, form.data, Headers);
-			return www;
+			return new WWW(Url, form.data, Headers);
 		}
 
 		protected abstract WWWForm CreateForm();

@@ -26,8 +26,7 @@ namespace Services.Requests {
 		{
 			//http://docs.unity3d.com/ScriptReference/WWW.html
 			var data = CreateBinaryData();
-			var www = new WWW(Url, data, Headers);
-			return www;
+			return new WWW(Url, data, Headers);
 		}
 
 		protected abstract byte[] CreateBinaryData();

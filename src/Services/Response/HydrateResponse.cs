@@ -15,26 +15,22 @@ namespace Services.Response {
 		/// stays null and false is returned.
 		/// </summary>
 		public override bool HandleResponse(WWW www) {
-			var ready = base.HandleResponse(www);
-			if (ready) {
+			if (base.HandleResponse(www)) {
 				Model = new TModel();
 				if (Model != null) {
 					// Hydration gets the request id, so the model can tell which request the text
 					// belongs to.
-					var fine =Model.Hydrate(www.text, RequestId);
-					return fine;
+					return Model.Hydrate(www.text, RequestId);
 				}
 			}
 			return false;
 		}
 
 		public override bool HandleMockup(string fileText, string error) {
-			var fine = base.HandleMockup(fileText, error);
-			if (fine) {
+			if (base.HandleMockup(fileText, error)) {
 				Model = new TModel();
 				if (Model != null) {
-					var hydrated = Model.Hydrate(fileText, RequestId);
-					return hydrated;
+					return Model.Hydrate(fileText, RequestId);
 				}
 			}
 			return false;

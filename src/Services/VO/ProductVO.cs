@@ -14,7 +14,7 @@ namespace Services.VO
     public class ProductVO : BaseVO
     {
         /// <summary>
-        /// Sentinel for an unknown size; nothing shown in this class reads it.
+        /// Sentinel for an unknown size; nothing in this class reads it.
         /// </summary>
         public static readonly int InvalidSize = -1;
 

@@ -10,7 +10,7 @@ namespace Services.VO
     public class TicketVO : BaseVO
     {
         /// <summary>
-        /// Sentinel; nothing shown in this class reads it.
+        /// Sentinel; nothing in this class reads it.
         /// </summary>
         public static readonly int InvalidSize = -1;
 

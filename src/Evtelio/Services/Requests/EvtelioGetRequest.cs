@@ -18,8 +18,7 @@ namespace Evtelio.Services.Requests
 
         protected override WWW CreateWww()
         {
-            var request = new WWW(Url);
-            return request;
+            return new WWW(Url);
         }
     }
 }

@@ -35,8 +35,7 @@ namespace Evtelio.Services.Requests
         {
             WWWForm form = CreateForm();
 
-            var request = new WWW(Url, form.data, Headers);
-            return request;
+            return new WWW(Url, form.data, Headers);
         }
     }
 }

@@ -33,8 +33,7 @@ namespace Evtelio.Services.Requests
         {
             byte[] data = CreateBinaryData();
 
-            WWW request = new WWW(Url, data, Headers);
-            return request;
+            return new WWW(Url, data, Headers);
         }
     }
 }
