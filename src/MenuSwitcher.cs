@@ -103,7 +103,7 @@ public class MenuSwitcher : MonoBehaviour
 
 
 
-    #region VUORIA
+    #region VUFORIA
     [SerializeField] private lanroLia_PanelControlLite VRUIControl;           // fade out for player
     [SerializeField] private LanguageSelector langSelector;
     #endregion
@@ -384,7 +384,7 @@ public class MenuSwitcher : MonoBehaviour
         {
             Screens[(int)newScreen].GetComponent<VideoPager>().loadData();
             // The overload with a leading 0 opens the first page. The overload without an index is
-            // used when returning, as at line 333.
+            // used when returning from VideoDetail, above.
             Screens[(int)newScreen].GetComponent<VideoPager>().ShowPageImmediate(0, true); // Bypass init sequence
 
             AnimateViewIN(newScreen, true);
@@ -708,16 +708,16 @@ public class MenuSwitcher : MonoBehaviour
                 // The menu UI and the reloading view are swapped back only when DataReloader
                 // raises ReloadingFinished, once for this reload.
                 DataReloader.ReloadingFinished -= onReloaded;
-                UIParent.gameObject.SetActive(true);
+                UIParent.SetActive(true);
                 DataReloader.gameObject.SetActive(false);
             };
             DataReloader.ReloadingFinished += onReloaded;
 
             // Show Reloading Dialog
-            UIParent.gameObject.SetActive(false);
+            UIParent.SetActive(false);
             DataReloader.gameObject.SetActive(true);
 
-            // Start Data Gagettering process
+            // Start Data Gathering process
             DataReloader.StartPreloading();
         },
         () =>
@@ -787,8 +787,8 @@ public class MenuSwitcher : MonoBehaviour
             {
                 // This toggles the mode: MonoScreenCamera becomes Cardboard, and any other device
                 // becomes MonoScreenCamera.
-                bool wasInCardboardMode = lanroLia_CameraManager.CurrentDeviceUSED == lanroLia_CameraManager.SupportedCameraTypes.MonoScreenCamera;
-                lanroLia_CameraManager.SupportedCameraTypes desiredMode = wasInCardboardMode ? lanroLia_CameraManager.SupportedCameraTypes.Cardboard : lanroLia_CameraManager.SupportedCameraTypes.MonoScreenCamera;
+                bool wasInMonoMode = lanroLia_CameraManager.CurrentDeviceUSED == lanroLia_CameraManager.SupportedCameraTypes.MonoScreenCamera;
+                lanroLia_CameraManager.SupportedCameraTypes desiredMode = wasInMonoMode ? lanroLia_CameraManager.SupportedCameraTypes.Cardboard : lanroLia_CameraManager.SupportedCameraTypes.MonoScreenCamera;
 
                 lanroLia_CameraManager.Instance.activateCamera(desiredMode, true);
                 // VR input is disabled for 2 seconds after the camera change. It comes back only

@@ -114,24 +114,24 @@ public class VideoSetup : MonoBehaviour {
     {
         get
         {
-            List<Services.VO.ProductVO> currentProduct = null;
+            List<Services.VO.ProductVO> products = null;
 
             switch( currentGroupType )
             {
                 case ProductGroupType.Coaster:
-                    currentProduct = serviceProxy.AvailableCoasterProducts;
+                    products = serviceProxy.AvailableCoasterProducts;
                     break;
                 case ProductGroupType.Event:
-                    currentProduct = serviceProxy.AvailableEventProducts;
+                    products = serviceProxy.AvailableEventProducts;
                     break;
                 default:
                     throw new IndexOutOfRangeException("CurrentGroupType is invalid, see \"" + currentGroupType + "\"");
             }
 
-            if(currentProduct != null)
+            if(products != null)
             {
-                currentProduct = currentProduct.Where(x => x.State == ProductVO.ProductState.Published).Concat(
-                    currentProduct.Where(x => x.State == ProductVO.ProductState.Archived).Where(x => {
+                products = products.Where(x => x.State == ProductVO.ProductState.Published).Concat(
+                    products.Where(x => x.State == ProductVO.ProductState.Archived).Where(x => {
                         string storeId = DataVOUtils.GetStoreIdentifierFromStoreId(x.StoreBundleIDs);
                         // Archived products without a store id can never be owned, so they are
                         // dropped.
@@ -143,7 +143,7 @@ public class VideoSetup : MonoBehaviour {
                     })
                 ).ToList();
             }
-            return currentProduct;
+            return products;
         }
     }
 
@@ -312,21 +312,21 @@ public class VideoSetup : MonoBehaviour {
     public Services.VO.RatingVO UpdateVideoRatingsOwnValue(int id, float value)
     {
 
-    Services.VO.ProductVO[] currentVideo = serviceProxy.AllAvailableProducts.Where(x => x.Id == id).ToArray();
-       Services.VO.RatingVO newValue = null;
-       if (currentVideo.Length > 0)
+    Services.VO.ProductVO[] matches = serviceProxy.AllAvailableProducts.Where(x => x.Id == id).ToArray();
+       Services.VO.RatingVO updatedRating = null;
+       if (matches.Length > 0)
        {
-           Services.VO.ProductVO video = currentVideo[0];
+           Services.VO.ProductVO video = matches[0];
 
            video.Rating.Own = value;
            video.Rating.Count = video.Rating.Count + 1;
            video.Rating.Sum = video.Rating.Sum + value;
            video.Rating.Average = video.Rating.Sum / video.Rating.Count;
 
-           newValue = video.Rating;
+           updatedRating = video.Rating;
        }
 
-        return newValue;
+        return updatedRating;
     }
 
     public void SelectVideo(Services.VO.ProductVO video, bool manual = false)
@@ -393,14 +393,14 @@ public class VideoSetup : MonoBehaviour {
     /// Only trailer urls are set, so a ticket group can play only in trailer mode; the download
     /// urls are null.
     /// </summary>
-    public void SelectTicket(Services.VO.TicketVO trailer)
+    public void SelectTicket(Services.VO.TicketVO ticket)
     {
         CurrendVideoGroup = new Services.VO.ProductVideoGroupVO()
         {
             DownloadHigh = null,
             DownloadLow = null,
-            TrailerHigh = trailer.Videos.TrailerHigh,
-            TrailerLow = trailer.Videos.TrailerLow
+            TrailerHigh = ticket.Videos.TrailerHigh,
+            TrailerLow = ticket.Videos.TrailerLow
         };
     }
 
@@ -410,11 +410,11 @@ public class VideoSetup : MonoBehaviour {
     /// </summary>
     public bool IsNextDirection(int oldIndex, int newIndex)
     {
-        List<Services.VO.ProductVO> currentProduct = CurrentProducts;
-        if (oldIndex == 0 && newIndex == currentProduct.Count - 1)
+        List<Services.VO.ProductVO> products = CurrentProducts;
+        if (oldIndex == 0 && newIndex == products.Count - 1)
             return false;
 
-        if (oldIndex == currentProduct.Count - 1 && newIndex == 0)
+        if (oldIndex == products.Count - 1 && newIndex == 0)
             return true;
 
         return oldIndex <= newIndex;
@@ -432,10 +432,10 @@ public class VideoSetup : MonoBehaviour {
 
     public int IndexOfVideo(Services.VO.ProductVO value)
     {
-        List<Services.VO.ProductVO> currentProduct = CurrentProducts;
-        for (int i = 0; i < currentProduct.Count; i++ )
+        List<Services.VO.ProductVO> products = CurrentProducts;
+        for (int i = 0; i < products.Count; i++ )
         {
-            if (currentProduct[i].Id == value.Id) return i;
+            if (products[i].Id == value.Id) return i;
         }
 
         return -1;
@@ -620,20 +620,20 @@ public class VideoSetup : MonoBehaviour {
 
         // Fraction watched. Example: 48000 of 60000 ms is 0.8, which is not above 0.8 and does not
         // count for the app review. Trailers never count.
-        float stoppedAt = (float)currentMediaPlayer.GetSeekPosition() / (float)currentMediaPlayer.GetDuration();
+        float playedFraction = (float)currentMediaPlayer.GetSeekPosition() / currentMediaPlayer.GetDuration();
 
-        if(stoppedAt > 0.8f && !doTrailer)
+        if(playedFraction > Const.App.DurationForQualifiedVideoEnd && !doTrailer)
         {
             MenuSwitcher.Instance.AppReview.RiseVideoCounter();
         }
 
-        RemoteLog.Log("Debug", "Video was stoppped at: " + stoppedAt);
+        RemoteLog.Log("Debug", "Video was stoppped at: " + playedFraction);
         VideoEnded(false);
 
         
         if (OnEndHandler != null)
         {
-            OnEndHandler(this, new Evtelio.Event.VideoEndedEventArgs(false, stoppedAt));
+            OnEndHandler(this, new Evtelio.Event.VideoEndedEventArgs(false, playedFraction));
         }
     }
 
@@ -669,7 +669,6 @@ public class VideoSetup : MonoBehaviour {
     {
         if (doStream || doTrailer)
         {
-            int count = 0;
             yield return new WaitForSeconds(2.0f);
         }
         RemoteLog.Log("Debug", "Starting video now");

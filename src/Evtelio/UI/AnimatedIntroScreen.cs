@@ -32,10 +32,10 @@ namespace Evtelio.UI {
             isShown = true;
 
             if (useTimer)
-                yield return Utils.Timer.Start(timerDuration, new System.Action(() => {
+                yield return Utils.Timer.Start(timerDuration, () => {
                     if (!animator.isAnimating && isShown)
                         ScreenIsReady();
-                }));
+                });
         }
 
         public override void HideInternal() {

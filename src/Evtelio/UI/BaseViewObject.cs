@@ -29,9 +29,7 @@ namespace Evtelio.UI
         protected T TryGetDataAs<T>()
             where T : global::Services.VO.BaseVO
         {
-            T newData = Data as T;
-            
-            return newData;
+            return Data as T;
         }
 
     }

@@ -25,7 +25,7 @@ namespace Evtelio.UI
                 throw new System.MissingFieldException("Please provide a prefab for the cardboard question");
             }
 
-            GameObject go = GameObject.Instantiate(cardboardQuestionPrefab) as GameObject;
+            GameObject go = GameObject.Instantiate(cardboardQuestionPrefab);
             go.name = "CardboardQuestion";
             cardboardQuestion = go.GetComponent<CardboardQuestion>();
 

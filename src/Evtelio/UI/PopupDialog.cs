@@ -153,29 +153,29 @@ namespace Evtelio.UI
 
             // Slots below buttonTexts.Length are reused or created. Every slot above it is
             // destroyed, so three texts leave slots 3 and 4 empty.
-            for (int wtf = 0; wtf < buttons.Length; wtf++)
+            for (int slot = 0; slot < buttons.Length; slot++)
             {
-                if (wtf < buttonTexts.Length)
+                if (slot < buttonTexts.Length)
                 {
                     // Copied to a local so each lambda captures its own index rather than the
                     // shared loop variable.
-                    int buttonID = wtf;
-                    GameObject temp = buttons[buttonID];
-                    if (temp == null)
+                    int buttonID = slot;
+                    GameObject button = buttons[buttonID];
+                    if (button == null)
                     {
                         // The click listener is added only when the button is created, so reused
                         // buttons do not pile up duplicate listeners.
-                        temp = Instantiate(buttonPref, buttongroup.transform, false) as GameObject;
-                        temp.GetComponent<Button>().onClick.AddListener(() => OnButtonClicked(buttonID));
+                        button = Instantiate(buttonPref, buttongroup.transform, false);
+                        button.GetComponent<Button>().onClick.AddListener(() => OnButtonClicked(buttonID));
                     }
 
-                    temp.GetComponentInChildren<Text>().text = buttonTexts[buttonID];
-                    buttons[buttonID] = temp;
+                    button.GetComponentInChildren<Text>().text = buttonTexts[buttonID];
+                    buttons[buttonID] = button;
                 }
                 else
                 {
-                    Destroy(buttons[wtf]);
-                    buttons[wtf] = null;
+                    Destroy(buttons[slot]);
+                    buttons[slot] = null;
                 }
             }
             LayoutRebuilder.MarkLayoutForRebuild(buttongroup.transform as RectTransform); // can help to refresh the layout view
@@ -248,7 +248,7 @@ namespace Evtelio.UI
                 // the close if the dialog was hidden or is animating again.
                 StartCoroutine(Timer.StartRealtime(autoCloseTime, () =>
                 {
-                    if ((is_open && !coroutineBreak))
+                    if (is_open && !coroutineBreak)
                     {
                         OnAutoClose();
                     }

@@ -122,7 +122,7 @@ namespace Evtelio.UI
             // Range with ints excludes the upper bound, so the keys preloadingDesc1 to
             // preloadingDesc7 are chosen.
             DescriptionText.text = LocalizationSupport.GetString("preloadingDesc" + UnityEngine.Random.Range(1, 8));
-            yield return new WaitForSeconds(3f);
+            yield return new WaitForSeconds(Const.App.FunTextDuration);
 
             // Starts a fresh coroutine every 3 s and stores its handle, so StopCoroutine always
             // targets the current link of the chain.

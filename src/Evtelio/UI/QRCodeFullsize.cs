@@ -38,8 +38,8 @@ namespace Evtelio.UI
                 content = value;
                 // A new sprite is created on every assignment, with pivot (0,0) and 1 pixel per
                 // unit. Assigning null throws when reading content.width.
-                Sprite texture = Sprite.Create(content, new Rect(0,0,content.width, content.height), new Vector2(), 1f);
-                QRCodeImage.sprite = texture;
+                Sprite sprite = Sprite.Create(content, new Rect(0,0,content.width, content.height), new Vector2(), 1f);
+                QRCodeImage.sprite = sprite;
             }
         }
 

@@ -18,15 +18,15 @@ namespace Evtelio.UI
         void PurchaserOnOnRestoreFinished(object sender, RestoreProductsEventArgs restoreProductsEventArgs)
         {
             RemoteLog.Log("IAP", "Restore is finished with: " + restoreProductsEventArgs.Succeeded);
-            var succesString = restoreProductsEventArgs.Succeeded
+            var headline = restoreProductsEventArgs.Succeeded
                 ? LocalizationSupport.GetString("RestoreVideoPurchasesHead_Success")
                 : LocalizationSupport.GetString("RestoreVideoPurchasesHead_no_success");
-            var descString = restoreProductsEventArgs.Succeeded
+            var description = restoreProductsEventArgs.Succeeded
                 ? LocalizationSupport.GetString("RestoreVideoPurchasesDesc_Success")
                 : LocalizationSupport.GetString("RestoreVideoPurchasesDesc_no_success");
 
             // OK popup with an empty callback, because no follow-up action is needed.
-            MenuSwitcher.Instance.ShowOKPopupDialog(succesString, descString, () =>
+            MenuSwitcher.Instance.ShowOKPopupDialog(headline, description, () =>
             {
             });
         }
@@ -49,7 +49,7 @@ namespace Evtelio.UI
         {
             UiSFX.Instance.Click();
             MenuSwitcher.Instance.SwitchMenu(MenuSwitcher.Screen.Impressum);
-            // Order kept as shown: switch the menu first, then record the next view for the data
+            // Switch the menu first, then record the next view for the data
             // transfer.
             DataTransferController.Instance.setNextView(MenuSwitcher.Screen.Impressum);
         }

@@ -83,9 +83,9 @@ namespace Evtelio.UI
         public void NextPage()
         {
             UiSFX.Instance.Click();
-            int maxPageCount = allLines != null ? (allLines.Length - 1) / AllowedLinesPerPage : 0;
+            int lastPageIndex = allLines != null ? (allLines.Length - 1) / AllowedLinesPerPage : 0;
             // Stops at the last page holding lines. With 20 lines at 10 per page that is index 1.
-            CurrentPageIndex = Math.Min(CurrentPageIndex + 1, maxPageCount);
+            CurrentPageIndex = Math.Min(CurrentPageIndex + 1, lastPageIndex);
             UpdateTextByPaginationIndex();
         }
 
@@ -138,7 +138,7 @@ namespace Evtelio.UI
 
                 if (startCharIdx < OriginalText.Length && endCharIdx <= OriginalText.Length)
                 {
-                    string lineText = OriginalText.Substring(startCharIdx, endCharIdx - startCharIdx);
+                    string lineText = OriginalText.Substring(startCharIdx, length);
                     // The first line loses leading whitespace and the last loses trailing
                     // whitespace. A page with only one line only gets TrimStart.
                     if (i == 0)
