@@ -82,10 +82,10 @@ public class VRInputModule : BaseInputModule
 		
 		// True only for Cardboard. Because && binds before ||, a full fill activates only here,
 		// the mouse only in the editor, and the other inputs always.
-		bool isGearVR = (lanroLia_CameraManager.CurrentDeviceUSED == lanroLia_CameraManager.SupportedCameraTypes.Cardboard);
+		bool isCardboard = (lanroLia_CameraManager.CurrentDeviceUSED == lanroLia_CameraManager.SupportedCameraTypes.Cardboard);
 		
 		//Loading exceeded 100% on Cardboard, or space, Submit or a controller button is pressed 
-		if (loading >= 100f &&  isGearVR||  Input.GetMouseButtonDown (0)  && Application.isEditor || Input.GetKeyDown (KeyCode.Space) || Input.GetButtonDown ("Submit") || OVRInput.GetDown(OVRInput.Button.One, OVRInput.Controller.Active) || GvrController.ClickButtonUp) { //activate
+		if (loading >= 100f &&  isCardboard||  Input.GetMouseButtonDown (0)  && Application.isEditor || Input.GetKeyDown (KeyCode.Space) || Input.GetButtonDown ("Submit") || OVRInput.GetDown(OVRInput.Button.One, OVRInput.Controller.Active) || GvrController.ClickButtonUp) { //activate
 		var pointerData = GetBaseEventData ();
 		pointerData.selectedObject = targetObject;
 		ExecuteEvents.Execute (targetObject, pointerData, ExecuteEvents.submitHandler);

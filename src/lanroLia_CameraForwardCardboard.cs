@@ -14,9 +14,7 @@ public class lanroLia_CameraForwardCardboard : MonoBehaviour {
 	// Update is called once per frame
 	void Update () {
 		
-		Quaternion tempRotation;
-		tempRotation = new Quaternion();
-		tempRotation = transform.localRotation;
+		Quaternion tempRotation = transform.localRotation;
 		
 		// Only yaw follows the camera's world heading. Local pitch and roll are kept.
 		tempRotation.eulerAngles = new Vector3 (tempRotation.eulerAngles.x, UsedCamera.rotation.eulerAngles.y, tempRotation.eulerAngles.z);

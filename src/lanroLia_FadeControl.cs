@@ -100,43 +100,43 @@ public class lanroLia_FadeControl : MonoBehaviour {
 	
 	/// <summary>
 	/// The alpha steps by deltaTime*3 per frame, so a full 0 to 1 fade takes about 1/3 s. On a
-	/// fade-out an element is written only once index is at or below its stored alpha; a fade-in
+	/// fade-out an element is written only once alpha is at or below its stored alpha; a fade-in
 	/// raises each element up to its stored alpha and stops it there.
 	/// </summary>
 	IEnumerator Fade(bool thisIsAFadeIn){
-        float time = 3;        
-        float index = (thisIsAFadeIn) ? 0 : 1;
+        float fadeSpeed = 3;        
+        float alpha = (thisIsAFadeIn) ? 0 : 1;
         float status = (thisIsAFadeIn) ? 1 : -1;
 
 
-        while ((thisIsAFadeIn && index <= 1f) || (!thisIsAFadeIn && index >= 0f))
+        while ((thisIsAFadeIn && alpha <= 1f) || (!thisIsAFadeIn && alpha >= 0f))
         {
-            index += Time.deltaTime * time * ((thisIsAFadeIn) ? 1 : -1);
+            alpha += Time.deltaTime * fadeSpeed * status;
 
             foreach (KeyValuePair<Object, float> currentDicEntry in allMaterialsAndFadeValues)
             {
-                if (index <= currentDicEntry.Value || thisIsAFadeIn) {
+                if (alpha <= currentDicEntry.Value || thisIsAFadeIn) {
                     // Exact type checks are used, so subclasses of Image or Text are never faded.
                     if (currentDicEntry.Key.GetType() == typeof(UnityEngine.UI.Image))
                     {
                         Graphic currentGraphic = (Graphic)currentDicEntry.Key;
                         Color newColor = currentGraphic.color;
-                        newColor.a = Mathf.Min(index, currentDicEntry.Value);
+                        newColor.a = Mathf.Min(alpha, currentDicEntry.Value);
                         currentGraphic.color = newColor;
                     }
                     if (currentDicEntry.Key.GetType() == typeof(UnityEngine.UI.Text))
                     {
                         Text currentGraphic = (Text)currentDicEntry.Key;
                         Color newColor = currentGraphic.color;
-                        newColor.a = Mathf.Min(index, currentDicEntry.Value);
+                        newColor.a = Mathf.Min(alpha, currentDicEntry.Value);
                         currentGraphic.color = newColor;
                     }
                     if (currentDicEntry.Key.GetType() == typeof(UnityEngine.Material))
                     {
-                        Material currentGraphic = (Material)currentDicEntry.Key;
-                        Color newColor = currentGraphic.color;
-                        newColor.a = Mathf.Min(index, currentDicEntry.Value);
-                        currentGraphic.color = newColor;
+                        Material currentMaterial = (Material)currentDicEntry.Key;
+                        Color newColor = currentMaterial.color;
+                        newColor.a = Mathf.Min(alpha, currentDicEntry.Value);
+                        currentMaterial.color = newColor;
                     }
                 }
             }
@@ -189,10 +189,10 @@ public class lanroLia_FadeControl : MonoBehaviour {
 			}
 			if (currentDicEntry.Key.GetType() == typeof(UnityEngine.Material))
 			{
-				Material currentGraphic = (Material)currentDicEntry.Key;
-				Color newColor = currentGraphic.color;
+				Material currentMaterial = (Material)currentDicEntry.Key;
+				Color newColor = currentMaterial.color;
 				newColor.a = 0;
-				currentGraphic.color = newColor;
+				currentMaterial.color = newColor;
 			}
 		}
 		// Instant fade-out sets every alpha to 0 and deactivates the object. Start calls it, so

@@ -94,8 +94,8 @@ public class lanroLia_PanelControlLite : MonoBehaviour
     }
 	
 	IEnumerator Fade(bool thisIsAFadeIn){
-		float time = 3;		
-		float index = (thisIsAFadeIn) ? 0 : 1;
+		float fadeSpeed = 3;		
+		float alpha = (thisIsAFadeIn) ? 0 : 1;
 		float status = (thisIsAFadeIn) ? 1 : -1;	
 
 		// When the option is set, colliders are switched on or off at the start of the fade,
@@ -115,30 +115,30 @@ public class lanroLia_PanelControlLite : MonoBehaviour
 		}
 
 		// With a step of deltaTime*3, a full fade lasts about 1/3 s. On a fade-out an element
-		// changes once index is below its stored alpha; a fade-in stops each at its stored alpha.
-		while ((thisIsAFadeIn && index <= 1f)  || (!thisIsAFadeIn && index >= 0f))
+		// changes once alpha is below its stored alpha; a fade-in stops each at its stored alpha.
+		while ((thisIsAFadeIn && alpha <= 1f)  || (!thisIsAFadeIn && alpha >= 0f))
 		{
-			index += Time.deltaTime * time * ((thisIsAFadeIn) ? 1 : -1);		
+			alpha += Time.deltaTime * fadeSpeed * status;		
 
 			foreach (KeyValuePair<Object, float> currentDicEntry in allMaterialsAndFadeValues){
-				if (index <= currentDicEntry.Value || thisIsAFadeIn){
+				if (alpha <= currentDicEntry.Value || thisIsAFadeIn){
 					if (currentDicEntry.Key.GetType() == typeof(UnityEngine.UI.Image)){
 						Graphic currentGraphic = (Graphic)currentDicEntry.Key;
 						Color newColor = currentGraphic.color;
-						newColor.a = Mathf.Min(index, currentDicEntry.Value);
+						newColor.a = Mathf.Min(alpha, currentDicEntry.Value);
 						currentGraphic.color = newColor;
 					}
 					if (currentDicEntry.Key.GetType() == typeof(UnityEngine.UI.Text)){
 						Text currentGraphic = (Text)currentDicEntry.Key;
 						Color newColor = currentGraphic.color;
-						newColor.a = Mathf.Min(index, currentDicEntry.Value);
+						newColor.a = Mathf.Min(alpha, currentDicEntry.Value);
 						currentGraphic.color = newColor;
 					}
 					if (currentDicEntry.Key.GetType() == typeof(UnityEngine.Material)){
-						Material currentGraphic = (Material)currentDicEntry.Key;
-						Color newColor = currentGraphic.color;
-						newColor.a = Mathf.Min(index, currentDicEntry.Value);
-						currentGraphic.color = newColor;
+						Material currentMaterial = (Material)currentDicEntry.Key;
+						Color newColor = currentMaterial.color;
+						newColor.a = Mathf.Min(alpha, currentDicEntry.Value);
+						currentMaterial.color = newColor;
 					}		
 				}
 			}
@@ -165,7 +165,6 @@ public class lanroLia_PanelControlLite : MonoBehaviour
 
 		transform.position = Vector3.zero;
 		transform.localRotation = Quaternion.identity;
-		Quaternion camRot = transform.localRotation;
 		// The panel is placed customDistance along the camera's forward direction and offset by
 		// customHeight along its own up after the rotation reset. With the defaults, that is 4
 		// units ahead and 3 units down.
@@ -212,10 +211,10 @@ public class lanroLia_PanelControlLite : MonoBehaviour
 				currentGraphic.color = newColor;
 			}
 			if (currentDicEntry.Key.GetType() == typeof(UnityEngine.Material)){
-				Material currentGraphic = (Material)currentDicEntry.Key;
-				Color newColor = currentGraphic.color;
+				Material currentMaterial = (Material)currentDicEntry.Key;
+				Color newColor = currentMaterial.color;
 				newColor.a = 0;
-				currentGraphic.color = newColor;
+				currentMaterial.color = newColor;
 			}		
 		}
 		this.gameObject.SetActive(false);
