@@ -91,7 +91,7 @@ namespace EvtelioHost
 			Engine.RunSeconds(0.2f);
 		}
 
-		/// <summary>The active object with that name, else an inactive one.</summary>
+		/// <summary>The active object with that name, else the active button labelled with it, else an inactive object with that name.</summary>
 		public static GameObject Find(string name)
 		{
 			GameObject[] all = UnityEngine.Object.FindObjectsOfType<Transform>().Select(t => t.gameObject).Where(g => g.name == name).ToArray();

@@ -26,7 +26,7 @@ namespace Backend
 
 		readonly HttpListener listener = new HttpListener();
 		readonly string contentDir;
-		readonly byte[] key;
+		readonly byte[] signingKey;
 		readonly Dictionary<(int video, string user), float> ratings = new Dictionary<(int, string), float>();
 		long ratingsChangedAt;
 
@@ -35,7 +35,7 @@ namespace Backend
 			string apiKey = Environment.GetEnvironmentVariable("EVTELIO_API_KEY");
 			if (string.IsNullOrEmpty(apiKey))
 				throw new InvalidOperationException("EVTELIO_API_KEY is not set");
-			key = Encoding.UTF8.GetBytes(apiKey);
+			signingKey = Encoding.UTF8.GetBytes(apiKey);
 			this.contentDir = contentDir ?? Path.Combine(AppContext.BaseDirectory, "Content");
 			BaseUrl = "http://127.0.0.1:" + port;
 			listener.Prefixes.Add(BaseUrl + "/");
@@ -181,8 +181,8 @@ namespace Backend
 		{
 			if ((string)video["state"] != "STATE_ARCHIVED" || string.IsNullOrEmpty(archived))
 				return (string)video["state"] != "STATE_ARCHIVED";
-			if (int.TryParse(archived, out int flag))
-				return flag != 0;
+			if (int.TryParse(archived, out int listAll))
+				return listAll != 0;
 			string[] storeIds = archived.Split(',');
 			return video["storeIds"] is JObject ids && ids.Properties().Any(p => storeIds.Contains((string)p.Value));
 		}
@@ -232,7 +232,7 @@ namespace Backend
 			{
 				JObject header = JObject.Parse(Encoding.UTF8.GetString(Base64Url(part[0])));
 				JObject payload = JObject.Parse(Encoding.UTF8.GetString(Base64Url(part[1])));
-				byte[] signature = HMACSHA256.HashData(key, Encoding.ASCII.GetBytes(part[0] + "." + part[1]));
+				byte[] signature = HMACSHA256.HashData(signingKey, Encoding.ASCII.GetBytes(part[0] + "." + part[1]));
 				return (string)header["alg"] == "HS256" && CryptographicOperations.FixedTimeEquals(signature, Base64Url(part[2]))
 					&& payload["exp"] != null && (long)payload["exp"] > DateTimeOffset.UtcNow.ToUnixTimeSeconds();
 			}

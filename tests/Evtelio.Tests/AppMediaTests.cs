@@ -9,14 +9,14 @@ using UnityEngine;
 using UnityEngine.EventSystems;
 using Xunit;
 using Cam = lanroLia_CameraManager.SupportedCameraTypes;
-using S = MenuSwitcher.Screen;
+using Screen = MenuSwitcher.Screen;
 
 namespace Evtelio.Tests
 {
 	/// <summary>Video playback, camera modes, gaze, permissions and sharing, through the app as the host runs it.</summary>
 	public class AppMediaTests
 	{
-		static S Current => MenuSwitcher.Instance.CurrentScreen;
+		static Screen Current => MenuSwitcher.Instance.CurrentScreen;
 		static UniversalMediaPlayer Ump => VideoSetup.Instance.CurrentMediaPlayer.ump;
 		static int Reviews => MenuSwitcher.Instance.AppReview.VideoCounter;
 
@@ -25,7 +25,7 @@ namespace Evtelio.Tests
 			App.ToMainMenu();
 			GoogleAnalyticsV4.Hits.Clear();
 			App.Do("tap Videos", "wait 1", "tap VideoItem1", "wait 1");
-			Assert.Equal(S.VideoDetail, Current);
+			Assert.Equal(Screen.VideoDetail, Current);
 		}
 
 		static void ToCardboard()
@@ -43,9 +43,9 @@ namespace Evtelio.Tests
 			VideoSetup.Instance.OnEndHandler += (s, e) => ends.Add(e.PlayedDuration);
 			App.Do("tap Play");
 			Assert.EndsWith("/media/video1_low.mp4", Ump.Path);
-			Assert.True(App.Until(() => Current == S.VideoPlayer, 5f));
+			Assert.True(App.Until(() => Current == Screen.VideoPlayer, 5f));
 			Assert.Equal("00:06", VideoSetup.Instance.GetComponent<lanroLia_VideoControllManager>().durationText.text);
-			Assert.True(App.Until(() => Current == S.VideoDetail, 10f));
+			Assert.True(App.Until(() => Current == Screen.VideoDetail, 10f));
 			Assert.Equal(new[] { 1f }, ends);
 			Assert.Equal(reviews + 1, Reviews);
 			Assert.Contains("event Video2D/Play/Id: 1", GoogleAnalyticsV4.Hits);
@@ -58,19 +58,19 @@ namespace Evtelio.Tests
 			int reviews = Reviews;
 			App.Do("tap Trailer");
 			Assert.EndsWith("/media/video1_trailer_low.mp4", Ump.Path);
-			Assert.True(App.Until(() => Current == S.VideoPlayer, 5f));
+			Assert.True(App.Until(() => Current == Screen.VideoPlayer, 5f));
 			Assert.True(App.Until(() => Ump.Time > 0.9f * Ump.Length, 10f));
 			App.Do("key Escape");
-			Assert.True(App.Until(() => Current == S.VideoDetail, 3f));
+			Assert.True(App.Until(() => Current == Screen.VideoDetail, 3f));
 			Assert.Contains(GoogleAnalyticsV4.Hits, h => h.StartsWith("event TrailerVR/Stop/Id: 1/"));
 			Assert.Equal(reviews, Reviews);
 
 			App.Do("tap Back", "wait 1", "tap Back", "wait 1", "tap Coasters", "wait 1", "tap CoasterItem1", "wait 1", "tap TicketItem1", "wait 1");
-			Assert.Equal(S.TicketDetail, Current);
+			Assert.Equal(Screen.TicketDetail, Current);
 			App.Do("tap TicketTrailer");
 			Assert.Matches("/media/ticket\\d_trailer_low\\.mp4$", Ump.Path);
-			Assert.True(App.Until(() => Current == S.VideoPlayer, 5f));
-			Assert.True(App.Until(() => Current == S.TicketDetail, 15f));
+			Assert.True(App.Until(() => Current == Screen.VideoPlayer, 5f));
+			Assert.True(App.Until(() => Current == Screen.TicketDetail, 15f));
 		}
 
 		[Fact]
@@ -88,9 +88,9 @@ namespace Evtelio.Tests
 			VideoSetup.Instance.Play();
 			Assert.Equal("file://" + high, Ump.Path);
 			Assert.True(VideoSetup.Instance.IsUsingHighQuality());
-			Assert.True(App.Until(() => Current == S.VideoPlayer, 2f));
+			Assert.True(App.Until(() => Current == Screen.VideoPlayer, 2f));
 			Assert.Equal(1500, VideoSetup.Instance.CurrentMediaPlayer.GetDuration());
-			Assert.True(App.Until(() => Current == S.VideoDetail, 5f));
+			Assert.True(App.Until(() => Current == Screen.VideoDetail, 5f));
 		}
 
 		[Fact]
@@ -103,10 +103,10 @@ namespace Evtelio.Tests
 			foreach (float part in new[] { 0.3f, 0.85f })
 			{
 				App.Do("tap Play");
-				Assert.True(App.Until(() => Current == S.VideoPlayer, 5f));
+				Assert.True(App.Until(() => Current == Screen.VideoPlayer, 5f));
 				Assert.True(App.Until(() => Ump.Time > part * Ump.Length, 10f));
 				App.Do("key Escape");
-				Assert.True(App.Until(() => Current == S.VideoDetail, 3f));
+				Assert.True(App.Until(() => Current == Screen.VideoDetail, 3f));
 				Assert.False(Ump.IsPlaying);
 			}
 			Assert.Equal(2, ends.Count);
@@ -122,11 +122,11 @@ namespace Evtelio.Tests
 		{
 			ToDetail();
 			App.Do("tap Play", "key Escape", "wait 4");
-			Assert.Equal(S.VideoSelection, Current);
+			Assert.Equal(Screen.VideoSelection, Current);
 			Assert.False(Ump.IsPlaying);
 			App.Do("tap VideoItem1", "wait 1", "tap Play");
-			Assert.True(App.Until(() => Current == S.VideoPlayer, 5f));
-			Assert.True(App.Until(() => Current == S.VideoDetail, 10f));
+			Assert.True(App.Until(() => Current == Screen.VideoPlayer, 5f));
+			Assert.True(App.Until(() => Current == Screen.VideoDetail, 10f));
 		}
 
 		[Fact]
@@ -139,7 +139,7 @@ namespace Evtelio.Tests
 			App.Do("tap Play", "wait 1");
 			Assert.Single(errors);
 			Assert.Contains("404", errors[0]);
-			Assert.Equal(S.VideoDetail, Current);
+			Assert.Equal(Screen.VideoDetail, Current);
 			Assert.Contains("The content could not be loaded.", App.Shows);
 			Assert.Contains("[OK]", App.Shows);
 		}
@@ -198,13 +198,13 @@ namespace Evtelio.Tests
 		{
 			ToCardboard();
 			App.Do("look Videos", "wait 1.3");
-			Assert.Equal(S.VideoSelection, Current);
+			Assert.Equal(Screen.VideoSelection, Current);
 			App.Do("look VideoItem2", "key Space");
 			Assert.Equal(1, VideoSetup.Instance.CurrentIndex);
-			Assert.True(App.Until(() => Current == S.VideoDetail, 2f));
+			Assert.True(App.Until(() => Current == Screen.VideoDetail, 2f));
 
 			App.Do("tap Play");
-			Assert.True(App.Until(() => Current == S.VideoPlayer, 5f));
+			Assert.True(App.Until(() => Current == Screen.VideoPlayer, 5f));
 			GameObject panel = Program.Find("VRVideoControls");
 			Assert.True(panel.activeInHierarchy);
 			App.Do("look VRControlsLeave", "wait 0.3");
@@ -245,14 +245,14 @@ namespace Evtelio.Tests
 		{
 			ToCardboard();
 			App.Do("tap Videos", "wait 1", "tap VideoItem1", "wait 1", "tap Play");
-			Assert.True(App.Until(() => Current == S.VideoPlayer, 5f));
+			Assert.True(App.Until(() => Current == Screen.VideoPlayer, 5f));
 			Assert.True(App.Until(() => Program.Find("VRStop").GetComponent<UnityEngine.UI.Image>().color.a > 0.9f, 1f));
 			GoogleAnalyticsV4.Hits.Clear();
 			App.Do("look VRStop");
-			Assert.True(App.Until(() => Current == S.VideoDetail, 2f));
+			Assert.True(App.Until(() => Current == Screen.VideoDetail, 2f));
 			Assert.Contains(GoogleAnalyticsV4.Hits, h => h.StartsWith("event VideoVR/Stop/Id: 1/"));
 			App.Do("look Back");
-			Assert.True(App.Until(() => Current == S.VideoSelection, 2f));
+			Assert.True(App.Until(() => Current == Screen.VideoSelection, 2f));
 		}
 
 		[Fact]
@@ -260,12 +260,12 @@ namespace Evtelio.Tests
 		{
 			ToCardboard();
 			App.Do("tap Videos", "wait 1", "look VideoItem1");
-			Assert.True(App.Until(() => Current == S.VideoDetail, 2f));
+			Assert.True(App.Until(() => Current == Screen.VideoDetail, 2f));
 			Assert.Equal(0, VideoSetup.Instance.CurrentIndex);
-			foreach (var (button, item, next) in new[] { ("Categories", "CategoryItem1", S.VideoSelection), ("Coasters", "CoasterItem1", S.TicketSelection) })
+			foreach (var (button, item, next) in new[] { ("Categories", "CategoryItem1", Screen.VideoSelection), ("Coasters", "CoasterItem1", Screen.TicketSelection) })
 			{
 				App.Do("look Canvas2DMenu", "key Escape", "wait 1", "key Escape", "wait 1");
-				Assert.Equal(S.MainMenue, Current);
+				Assert.Equal(Screen.MainMenue, Current);
 				App.Do("tap " + button, "wait 1", "look " + item);
 				Assert.True(App.Until(() => Current == next, 2f));
 			}

@@ -16,10 +16,10 @@ namespace UnityEngine
 		public GameObject(string name, params Type[] components)
 		{
 			this.name = name;
-			var tt = components.FirstOrDefault(t => typeof(Transform).IsAssignableFrom(t)) ?? typeof(Transform);
-			var tr = (Transform)Activator.CreateInstance(tt, true);
-			tr.ResetLifecycle(this);
-			this.components.Add(tr);
+			var transformType = components.FirstOrDefault(t => typeof(Transform).IsAssignableFrom(t)) ?? typeof(Transform);
+			var newTransform = (Transform)Activator.CreateInstance(transformType, true);
+			newTransform.ResetLifecycle(this);
+			this.components.Add(newTransform);
 			Engine.objects.Add(this);
 			foreach (var t in components)
 				if (!typeof(Transform).IsAssignableFrom(t)) AddComponent(t);
@@ -61,8 +61,7 @@ namespace UnityEngine
 				return rt;
 			}
 			foreach (RequireComponent req in type.GetCustomAttributes(typeof(RequireComponent), true))
-				foreach (var rq in new[] { req.m_Type0 })
-					if (rq != null && GetComponent(rq) == null) AddComponent(rq);
+				if (req.m_Type0 != null && GetComponent(req.m_Type0) == null) AddComponent(req.m_Type0);
 			var c = (Component)Activator.CreateInstance(type, true);
 			c.ResetLifecycle(this);
 			components.Add(c);
