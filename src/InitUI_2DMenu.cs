@@ -35,7 +35,7 @@ public class InitUI_2DMenu : MonoBehaviour {
     private DisableInVRModes[] disableInVr;
 
     /// <summary>
-    /// Cache the Vr positional info when the script is first woken up. Also cache the encomponents that should disable themselves in other modes.
+    /// Cache the Vr positional info when the script is first woken up. Also cache the components that should disable themselves in other modes.
     /// </summary>
     public void Awake()
     {
